@@ -1,0 +1,7 @@
+using Microsoft.AspNetCore.Components;
+
+namespace Selnovia.Web.Components.DynamicForm;
+
+public class Mx_DynamicComponent : DynamicComponent
+{
+}

@@ -1,0 +1,12 @@
+using Selnovia.Blazor;
+
+namespace Selnovia.Web.Components
+{
+    public class MxTimeline : MTimeline
+    {
+        public MxTimeline()
+        {
+        }
+    }
+
+}

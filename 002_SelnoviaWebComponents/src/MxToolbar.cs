@@ -1,0 +1,15 @@
+using BlazorComponent;
+using Selnovia.Blazor;
+
+
+namespace Selnovia.Web.Components
+{
+    public class MxToolbar : MToolbar
+    {
+        public MxToolbar()
+        {
+            Dense = true;
+        }
+
+    }
+}

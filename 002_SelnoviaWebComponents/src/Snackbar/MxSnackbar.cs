@@ -1,0 +1,11 @@
+using Selnovia.Blazor;
+
+namespace Selnovia.Web.Components.Snackbar
+{
+    public class MxSnackbar : MSnackbar
+    {
+        public MxSnackbar()
+        {
+        }
+    }
+}

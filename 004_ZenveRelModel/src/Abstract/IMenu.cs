@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ZenveRel.Model.Abstract
+{
+    public interface IMenu
+    {
+        List<VMMenu> GetLeftMenu();
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZenveRel.Model.Spec
+{
+    public class TD037_Channel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using LiteDB;
+
+namespace ZenveRel.Model.Spec
+{
+    public class TD157_Basics
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using ZenveRel.Model.Spec;
+
+namespace ZenveRel.Model
+{
+    public class SpecData
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZenveRel.Model.VM
+{
+    public class VMRecentDevice
+    {
+        public string? Key { get; set; }
+        public (string? Com, string? Spec) ComAndSpec { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZenveRel.Model
+{
+    public class VMLang
+    {
+        public string Code { get; set; }
+        public string Name { get; set; }
+    }
+}

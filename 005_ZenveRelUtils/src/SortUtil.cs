@@ -1,0 +1,7 @@
+namespace ZenveRel.Utils
+{
+    public class SortUtil
+    {
+        public SortUtil() { }
+    }
+}
