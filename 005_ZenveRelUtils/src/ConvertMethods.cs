@@ -18,6 +18,14 @@ namespace ZenveRel.Utils
             }
             return hexString;
         }
+        /// <summary>
+        /// 去掉数组中第一个等于 value 的字节
+        /// </summary>
+        public static byte[] Remove(this byte[] bytes, byte value)
+        {
+            var index = Array.IndexOf(bytes, value);
+            return index < 0 ? bytes : bytes.Take(index).Concat(bytes.Skip(index + 1)).ToArray();
+        }
         public static string StrToHEX(string data)
         {
             string str6 = Convert.ToInt32(data).ToString("x").ToUpper();
@@ -31,7 +39,7 @@ namespace ZenveRel.Utils
         {
             return int.Parse(data, System.Globalization.NumberStyles.HexNumber).ToString();
         }
-        public static string R(string value, int length)
+        public static string R(this string value, int length)
         {
             return StrToHEX(Convert.ToInt32(value).ToString()).PadLeft(length, '0');
         }

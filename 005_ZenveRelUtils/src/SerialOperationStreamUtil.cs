@@ -25,7 +25,8 @@ namespace ZenveRel.Utils
         public enum SerialFeedbackStatus
         {
             Normal,
-            NoResponse, Wrong
+            NoResponse, Wrong,
+            Init, WaitingForResults, 等待设备上传
         }
 
         public enum SerialStatus
@@ -37,7 +38,9 @@ namespace ZenveRel.Utils
             Writing,
             HandShake,
             None,
-            SynInfo,SynInfoDone
+            SynInfo,SynInfoDone,
+            Init, Close, Done, Already, 成功,
+            UpReadTranstionMode, Upping, DownloadMode, DownloadDone
         }
 
         public Queue<byte> resultBytes { get; set; } = new Queue<byte>();

@@ -403,8 +403,8 @@ namespace CpsHelper.Spec
                             {
                                 isConnect = true;
                                 HeartbeatBagNum++;
-                                string str1 = data[4].ToString("X");
-                                string str2 = data[5].ToString("X");
+                                string str1 = data[4].ToString("X2");
+                                string str2 = data[5].ToString("X2");
                                 TD037_sysyemId = Convert.ToInt32(str1 + str2, 16).ToString();
                             }
                             if (data[6] == 0xAA && data[7] == 0xAA && data[8] == 0xAA && data[9] == 0xAA && data[11] == 0x69)
@@ -496,7 +496,7 @@ namespace CpsHelper.Spec
                 feedbackBag = new byte[e.Length];
                 Array.Clear(feedbackBag, 0, feedbackBag.Length);
                 feedbackBag = e.ToArray();
-                if (!PageDataCrc16Ver(feedbackBag))
+                if (PageDataCrc16Ver(feedbackBag))
                 {
                     if (feedbackBag[0] == 0xFE && feedbackBag[1] == 0x9A && feedbackBag[2] == 0xCB && (feedbackBag[4] == 0x32 && feedbackBag[207] == 0x69))
                     {
@@ -516,7 +516,7 @@ namespace CpsHelper.Spec
                         if (Allbytes != null && serial.packageIndex == serial.totalpackage)
                         {
                             CallResult = true;
-                            serial.serialStatus = SerialOperationStreamUtil.SerialStatus.SyncDone;
+                            serial.serialStatus = SerialOperationStreamUtil.SerialStatus.SynInfoDone;
                             TD037_Table["btnNameUPData"] = Allbytes;
                             UpdateProgress?.Invoke("Success", 1, 1);
                         }
@@ -540,7 +540,7 @@ namespace CpsHelper.Spec
                         if (Allbytes != null && serial.packageIndex == serial.totalpackage)
                         {
                             CallResult = true;
-                            serial.serialStatus = SerialOperationStreamUtil.SerialStatus.SyncDone;
+                            serial.serialStatus = SerialOperationStreamUtil.SerialStatus.SynInfoDone;
                             TD037_Table["btnNumberUPData"] = Allbytes;
                             UpdateProgress?.Invoke("Success", 1, 1);
                         }
@@ -562,7 +562,7 @@ namespace CpsHelper.Spec
                         if (Allbytes != null)
                         {
                             CallResult = false;
-                            serial.serialStatus = SerialOperationStreamUtil.SerialStatus.SyncDone;
+                            serial.serialStatus = SerialOperationStreamUtil.SerialStatus.SynInfoDone;
                             SyncInfo_HandleReciverEvent();
                             UpdateProgress?.Invoke("Success", 1, 1);
                         }
@@ -614,6 +614,7 @@ namespace CpsHelper.Spec
                     feedbackFunctionSetting.Extension_ResponseTime = FunctionSetting_ResponseTime;
 
                     feedbackFunctionSetting.Extension_Lighting = true;
+                    TD037_Table["FunctionSettingData"] = feedbackFunctionSetting;
 
                   
 
@@ -686,7 +687,7 @@ namespace CpsHelper.Spec
 
             if (currentPageByte.Length > 6)
             {
-                int Crc16Count = currentPageByte[2] > 6 ? currentPageByte[12] - 6 : 0;
+                int Crc16Count = currentPageByte[2] > 6 ? currentPageByte[2] - 6 : 0;
                 if ((currentPageByte.Length - 6) >= Crc16Count)
                 {
                     byte[] hexMz = (currentPageByte.Skip(currentPageByte.Length - 2).Take(1).ToArray());

@@ -137,7 +137,7 @@ public class TD157Cps : ICps
             //初始化包序号
             serial.packageIndex = 0;
             //进入读取阶段
-            serial.serialStatus = SerialStatus.Read;
+            serial.serialStatus = SerialStatus.Reading;
             do
             {
                 //待下发数据帧
@@ -188,7 +188,7 @@ public class TD157Cps : ICps
             //初始化包序号
             serial.packageIndex = 0;
             //进入写阶段
-            serial.serialStatus = SerialStatus.Write;
+            serial.serialStatus = SerialStatus.Writing;
             //初始化用于生成写频文件的值
             InitFactoryData();
 
@@ -490,8 +490,8 @@ public class TD157Cps : ICps
                         {
                             isConnect = true;
                             HeartbeatBagNum++;
-                            string value1 = item[3].ToString("X");
-                            string value2 = item[4].ToString("X");
+                            string value1 = item[3].ToString("X2");
+                            string value2 = item[4].ToString("X2");
                             TD157_sysyemId = Convert.ToInt32(value1 + value2, 16).ToString();
                         }
                         if (item[5] == 0xAA && item[6] == 0xAA && item[7] == 0xAA && item[9] == 0x69)
@@ -548,7 +548,7 @@ public class TD157Cps : ICps
                 //初始化包序号
                 serial.packageIndex = 0;
                 //进入写阶段
-                serial.serialStatus = SerialStatus.Write;
+                serial.serialStatus = SerialStatus.Writing;
                 serial.DeviceIsReadyUpdate = deviceIsReady; //准备下载的握手判断
                 serial.DeviceFeedback = deviceFeedback; //下载OK后的反馈处理函数
             }

@@ -111,7 +111,7 @@ namespace CpsHelper.Spec
         {
             if (serial != null)
             {
-                serial.serialStatus = SerialOperationStreamUtil.SerialStatus.无工作;
+                serial.serialStatus = SerialOperationStreamUtil.SerialStatus.None;
                 serial.SerialClose();
             }
         }
@@ -157,7 +157,7 @@ namespace CpsHelper.Spec
             if (serial.SerialOpen(com))
             {
                 serial.packageIndex = 0;
-                serial.serialStatus = SerialOperationStreamUtil.SerialStatus.正在读取命令;
+                serial.serialStatus = SerialOperationStreamUtil.SerialStatus.Reading;
                 do
                 {
                     /// 发送数据
@@ -182,7 +182,7 @@ namespace CpsHelper.Spec
                     }
                     UpdateProgress?.Invoke("Progress", serial.packageIndex, serial.totalpackage);
                     serial.IsFinish = false;
-                } while (serial.serialStatus != SerialOperationStreamUtil.SerialStatus.读取完成);
+                } while (serial.serialStatus != SerialOperationStreamUtil.SerialStatus.ReadDone);
                 UpdateProgress?.Invoke("Analyzing", 1, 1);
                 ClosePort();
             }
@@ -198,7 +198,7 @@ namespace CpsHelper.Spec
             if (serial.SerialOpen(com))
             {
                 serial.packageIndex = 0;
-                serial.serialStatus = SerialOperationStreamUtil.SerialStatus.正在写入资料;
+                serial.serialStatus = SerialOperationStreamUtil.SerialStatus.Writing;
 
                 InitFactoryData();
                 if (GetAllInfor())
@@ -502,8 +502,8 @@ namespace CpsHelper.Spec
                             {
                                 isConnect = true;
                                 HeartbeatBagNum++;
-                                string csn1 = item[3].ToString("X");
-                                string csn2 = item[4].ToString("X");
+                                string csn1 = item[3].ToString("X2");
+                                string csn2 = item[4].ToString("X2");
                                 TD186_sysyemId = Convert.ToInt32(csn1 + csn2, 16).ToString();
                             }
                             if (item[5] == 0xAA && item[6] == 0xAA && item[7] == 0xAA && item[9] == 105)
@@ -571,7 +571,7 @@ namespace CpsHelper.Spec
                 if (serial.SerialOpen(com))
                 {
                     serial.packageIndex = 0;
-                    serial.serialStatus = SerialOperationStreamUtil.SerialStatus.正在写入资料;
+                    serial.serialStatus = SerialOperationStreamUtil.SerialStatus.Writing;
                     serial.DeviceIsReadyUpdate = deviceIsReady;
                     serial.DeviceFeedback = deviceFeedback;
                 }

@@ -1,12 +1,10 @@
 using Microsoft.AspNetCore.Components.WebView.WindowsForms;
 using Microsoft.Extensions.FileProviders;
-using Microsoft.Web.WebView2.Core;
 using Selnovia.Lib;
 using Avalonia;
 using Avalonia.ReactiveUI;
 using System;
 using ZenveRel.Views;
-using System.Windows.Forms;
 using ZenveRel.Utils;
 using System.Management;
 using ZenveRel.Services;

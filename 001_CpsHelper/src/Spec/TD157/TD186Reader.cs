@@ -2,7 +2,6 @@ using BlazorComponent;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ZenveRel.Model.TD157Cps;
 using System;
 using System.Collections;
 

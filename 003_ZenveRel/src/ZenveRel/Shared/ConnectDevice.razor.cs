@@ -466,7 +466,7 @@ public class ConnectDevice : ProComponentBase
                 await ShowMsgInfo(T("连接断开"), AlertTypes.Error);
                 DispatchService.Dispatch(new DispatchEntry<VMMsgData>()
                 {
-                    Entry = new VMMsgData(MsgType.断开连接)
+                    Entry = new VMMsgData(MsgType.DisconnectDevice)
                 });
                 var portNumObj = await SessionStorageSer.GetItem<string>("Spec");
                 CpsService.ClosePort((string)portNumObj);
@@ -508,7 +508,7 @@ public class ConnectDevice : ProComponentBase
                 await ShowMsgInfo(T("连接断开"), AlertTypes.Error);
                 DispatchService.Dispatch(new DispatchEntry<VMMsgData>()
                 {
-                    Entry = new VMMsgData(MsgType.断开连接)
+                    Entry = new VMMsgData(MsgType.DisconnectDevice)
                 });
                 var portNumObj = await SessionStorageSer.GetItem<string>("Spec");
                 CpsService.ClosePort((string)portNumObj);
@@ -667,7 +667,7 @@ public class ConnectDevice : ProComponentBase
                     await ShowMsgInfo(T("Connection Successful"), AlertTypes.Success);
                     DispatchService.Dispatch(new DispatchEntry<VMMsgData>()
                     {
-                        Entry = new VMMsgData(MsgType.连接设备)
+                        Entry = new VMMsgData(MsgType.ConnectDevice)
                     });
 
                     //保存最近设备
@@ -747,7 +747,7 @@ public class ConnectDevice : ProComponentBase
                 await ShowMsgInfo(T("ReadSuccessfully"), AlertTypes.Success);
                 DispatchService.Dispatch(new DispatchEntry<VMMsgData>()
                 {
-                    Entry = new VMMsgData(MsgType.连接设备)
+                    Entry = new VMMsgData(MsgType.ConnectDevice)
                 });
                 ResetProgress();
                 //连接成功

@@ -48,6 +48,9 @@ public class SelectSpec : ProComponentBase
 
     private List<SpecModel> SpecList = new List<SpecModel>
     {
+        new SpecModel { Name = "TD157", Id = "TD157" },
+        new SpecModel { Name = "TD186", Id = "TD186" },
+        new SpecModel { Name = "TD037", Id = "TD037" },
         new SpecModel { Name = "EZTALK", Id = "EZTALK" },
         new SpecModel { Name = "H1", Id = "H1" },
         new SpecModel { Name = "HA1", Id = "HA1" },

@@ -560,6 +560,7 @@ namespace ZenveRel.Pages.TD037
                     var model = new TD037_TransmitterSetting();
                     var systemid = SystemIdSer.GetSystemId();
                     model.KeyboardID = systemid;
+                    model.SetDate = DateTime.Now;
                     WriteSetting(Spec, model);//写入恢复出厂设置数据
                     #endregion
                     Model = model;

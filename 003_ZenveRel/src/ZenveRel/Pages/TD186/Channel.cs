@@ -1,20 +1,10 @@
-using ZenveRel.Model.ClassExtend;
-using ZenveRel.Pages.PageComponent;
 using ZenveRel.Services;
 using ZenveRel.Utils;
 using Selnovia.Blazor;
-using Selnovia.Blazor.Component.Grids;
-using Selnovia.Web.Core;
 using Selnovia.Web.Global;
-using Selnovia.Web.Services.DbContext;
 using Microsoft.AspNetCore.Components;
-using Selnovia.Blazor.Component.RadioAndCheckbox;
 using Avalonia.Controls;
-using Selnovia.Blazor.Forms.FormExtend;
-using ZenveRel.Model.DTO;
-using Selnovia.Blazor.Core;
 using Selnovia.Web.Services;
-using ZenveRel.Services.ControlServices;
 using ZenveRel.Model.VM;
 
 namespace ZenveRel.Pages.TD186;

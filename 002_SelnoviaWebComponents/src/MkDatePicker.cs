@@ -1,0 +1,11 @@
+using Selnovia.Blazor;
+
+namespace Selnovia.Web.Components
+{
+    public class MkDatePicker<TValue> : MDatePicker<TValue>
+    {
+        public MkDatePicker()
+        {
+        }
+    }
+}

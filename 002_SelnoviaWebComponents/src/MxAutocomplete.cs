@@ -1,0 +1,11 @@
+using Selnovia.Blazor;
+
+namespace Selnovia.Web.Components
+{
+    public class MxAutocomplete<TItem, TItemValue, TValue> : MAutocomplete<TItem, TItemValue, TValue>
+    {
+        public MxAutocomplete()
+        {
+        }
+    }
+}

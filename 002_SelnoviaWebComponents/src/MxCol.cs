@@ -1,0 +1,11 @@
+using Selnovia.Blazor;
+
+namespace Selnovia.Web.Components
+{
+    public class MxCol : MCol
+    {
+        public MxCol()
+        {
+        }
+    }
+}

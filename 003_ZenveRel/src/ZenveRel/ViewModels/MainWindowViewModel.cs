@@ -1,0 +1,8 @@
+using ReactiveUI;
+
+namespace ZenveRel.ViewModels
+{
+    public class MainWindowViewModel : ReactiveObject
+    {
+    }
+}
