@@ -62,7 +62,7 @@ namespace ZenveRel.Utils
         public SerialFeedbackStatus serialFeedbackStatus = SerialFeedbackStatus.Normal;
         public SerialOperationStreamUtil()
         {
-            stream = new SerialPortStream();
+            if (stream == null || !stream.IsOpen) stream = new SerialPortStream();
         }
 
         /// <summary>

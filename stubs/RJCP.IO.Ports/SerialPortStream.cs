@@ -85,7 +85,20 @@ namespace RJCP.IO.Ports
 
         public void Close() => port.Close();
 
-        public int Read(byte[] buffer, int offset, int count) => port.Read(buffer, offset, count);
+        /// <summary>
+        /// As a stream: when the read timeout passes with no data, 0 bytes are read.
+        /// </summary>
+        public int Read(byte[] buffer, int offset, int count)
+        {
+            try
+            {
+                return port.Read(buffer, offset, count);
+            }
+            catch (TimeoutException)
+            {
+                return 0;
+            }
+        }
 
         public void Write(byte[] buffer, int offset, int count) => port.Write(buffer, offset, count);
 
