@@ -20,14 +20,15 @@ namespace ZenveRel.Core
         };
 
         /// <summary>
-        /// 打开串口连接设备
+        /// 打开串口连接设备：串口流只有一个，先关闭之前连接的设备
         /// </summary>
         public static bool HandShake(string com, string spec, string pwd)
         {
-            if (CpsList.TryRemove(spec, out var old))
+            foreach (var old in CpsList.Values)
             {
                 old.ClosePort();
             }
+            CpsList.Clear();
             var cps = Create(spec);
             if (cps == null)
             {
