@@ -2,6 +2,7 @@ using BlazorComponent.I18n;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Selnovia.Blazor;
+using Selnovia.Web.Components;
 using Selnovia.Web.Services;
 using ZenveRel.Model;
 using ZenveRel.Model.Abstract;
@@ -21,6 +22,7 @@ public class MainLayout : LayoutComponentBase, IDisposable
     [Inject] private I18n I18n { get; set; }
     [Inject] private IDispatchService<VMMsgData> DispatchService { get; set; }
     [Inject] private ISessionStorageService SessionStorageSer { get; set; }
+    [Inject] private NavigationManager NavMan { get; set; }
 
     private List<VMMenu> Menu = new();
 
@@ -66,6 +68,10 @@ public class MainLayout : LayoutComponentBase, IDisposable
         builder.OpenComponent<PopupProvider>(0);
         builder.CloseComponent();
         builder.OpenComponent<ToolBar>(1);
+        builder.CloseComponent();
+        //锚点链接（如语言切换的 "#;"）留在当前页面
+        builder.OpenComponent<AnckorNavigation>(13);
+        builder.SetKey(NavMan.ToAbsoluteUri(NavMan.Uri).AbsolutePath);
         builder.CloseComponent();
         builder.OpenElement(2, "div");
         builder.AddAttribute(3, "style", "display:flex");
