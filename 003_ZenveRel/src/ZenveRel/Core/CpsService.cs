@@ -1,15 +1,15 @@
-using System.Collections.Concurrent;
 using CpsHelper.Abstract;
 using CpsHelper.Spec;
 
 namespace ZenveRel.Core
 {
     /// <summary>
-    /// 按机型名称找到该机型的 ICps：握手时建立并保留
+    /// 按机型名称找到该机型的 ICps：握手时建立并保留；串口流只有一个，所以只保留最后连接的设备
     /// </summary>
     public static class CpsService
     {
-        private static readonly ConcurrentDictionary<string, ICps> CpsList = new();
+        private static string connectedSpec;
+        private static ICps connectedCps;
 
         private static ICps Create(string spec) => spec switch
         {
@@ -19,24 +19,22 @@ namespace ZenveRel.Core
             _ => null,
         };
 
+        private static ICps Find(string spec) => spec != null && spec == connectedSpec ? connectedCps : null;
+
         /// <summary>
-        /// 打开串口连接设备：串口流只有一个，先关闭之前连接的设备
+        /// 打开串口连接设备：先关闭之前连接的设备
         /// </summary>
         public static bool HandShake(string com, string spec, string pwd)
         {
-            foreach (var old in CpsList.Values)
-            {
-                old.ClosePort();
-            }
-            CpsList.Clear();
-            var cps = Create(spec);
-            if (cps == null)
+            connectedCps?.ClosePort();
+            connectedSpec = spec;
+            connectedCps = Create(spec);
+            if (connectedCps == null)
             {
                 return false;
             }
-            cps.InitSerialOperationStream();
-            CpsList[spec] = cps;
-            return cps.Handshake(com, pwd);
+            connectedCps.InitSerialOperationStream();
+            return connectedCps.Handshake(com, pwd);
         }
 
         /// <summary>
@@ -44,23 +42,17 @@ namespace ZenveRel.Core
         /// </summary>
         public static (bool success, string systemId) HeartbeatBag(string spec)
         {
-            return spec != null && CpsList.TryGetValue(spec, out var cps) ? cps.HeartbeatBag() : (false, string.Empty);
+            return Find(spec)?.HeartbeatBag() ?? (false, string.Empty);
         }
 
         public static void ClosePort(string spec)
         {
-            if (spec != null && CpsList.TryGetValue(spec, out var cps))
-            {
-                cps.ClosePort();
-            }
+            Find(spec)?.ClosePort();
         }
 
         public static void SendData(string data, string spec)
         {
-            if (spec != null && CpsList.TryGetValue(spec, out var cps))
-            {
-                cps.SendData(data);
-            }
+            Find(spec)?.SendData(data);
         }
 
         /// <summary>
@@ -68,7 +60,7 @@ namespace ZenveRel.Core
         /// </summary>
         public static Task<bool> CallBack(string spec)
         {
-            return spec != null && CpsList.TryGetValue(spec, out var cps) ? cps.CallBack() : Task.FromResult(false);
+            return Find(spec)?.CallBack() ?? Task.FromResult(false);
         }
     }
 }
