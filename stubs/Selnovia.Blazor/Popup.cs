@@ -80,12 +80,15 @@ namespace Selnovia.Blazor
             List<SnackbarOptions> snackbars;
             lock (Popups.Confirms) confirms = Popups.Confirms.ToList();
             lock (Popups.Snackbars) snackbars = Popups.Snackbars.ToList();
+            // Confirms lie above any dialog already open, as the library's popups do.
+            builder.OpenElement(0, "div");
+            builder.AddAttribute(1, "style", "position:relative;z-index:150");
             foreach (var confirm in confirms)
             {
-                builder.OpenComponent<MDialog>(0);
-                builder.AddComponentParameter(1, "Value", true);
-                builder.AddComponentParameter(2, "MaxWidth", (StringNumber)400);
-                builder.AddComponentParameter(3, "ChildContent", (RenderFragment)(body =>
+                builder.OpenComponent<MDialog>(2);
+                builder.AddComponentParameter(3, "Value", true);
+                builder.AddComponentParameter(4, "MaxWidth", (StringNumber)400);
+                builder.AddComponentParameter(5, "ChildContent", (RenderFragment)(body =>
                 {
                     body.OpenElement(4, "h3");
                     body.AddContent(5, confirm.Title);
@@ -98,6 +101,7 @@ namespace Selnovia.Blazor
                 }));
                 builder.CloseComponent();
             }
+            builder.CloseElement();
             builder.OpenElement(10, "div");
             builder.AddAttribute(11, "style", "position:fixed;bottom:8px;left:50%;transform:translateX(-50%);z-index:200");
             foreach (var snackbar in snackbars)
