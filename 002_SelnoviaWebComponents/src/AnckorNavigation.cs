@@ -18,7 +18,8 @@ namespace Selnovia.Web.Components
         }
         protected override void OnInitialized()
         {
-            currentUrl = NavigationManager.ToAbsoluteUri(NavigationManager.Uri).AbsolutePath;
+            currentUrl = NavigationManager.ToAbsoluteUri(NavigationManager.Uri).PathAndQuery;
+            NavigationManager.LocationChanged += OnLocationChanged;
         }
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
@@ -35,8 +36,8 @@ namespace Selnovia.Web.Components
             {
                 Uri uri = new Uri(context.TargetLocation, UriKind.Absolute);
                 string fragment = uri.Fragment;
-                //檢查是否為錨點連結
-                if (fragment.StartsWith('#'))
+                //檢查是否為錨點連結：只有錨點的連結按基底網址解析
+                if (fragment.StartsWith('#') && uri.GetLeftPart(UriPartial.Query) == NavigationManager.BaseUri)
                 {
                     context.PreventNavigation();
                     //執行錨點導覽
@@ -48,9 +49,11 @@ namespace Selnovia.Web.Components
         public void Dispose()
         {
             registration?.Dispose();
+            NavigationManager.LocationChanged -= OnLocationChanged;
         }
         private async void OnLocationChanged(object? sender, LocationChangedEventArgs e)
         {
+            currentUrl = NavigationManager.ToAbsoluteUri(e.Location).PathAndQuery;
             await ScrollToFragment();
         }
         private async Task ScrollToFragment()

@@ -37,7 +37,7 @@ namespace Selnovia.Web.Components
                 __builder2.AddComponentParameter(20, "OnInput", EventCallback.Factory.Create(this, () => { _menu = false; }));
                 __builder2.AddComponentParameter(21, "Scrollable", true);
                 __builder2.AddComponentParameter(22, "Value", Value);
-                __builder2.AddComponentParameter(23, "ValueChanged", EventCallback.Factory.Create<DateOnly?>(this, value => { Value = value; }));
+                __builder2.AddComponentParameter(23, "ValueChanged", EventCallback.Factory.Create<DateOnly?>(this, async value => { Value = value; await ValueChanged.InvokeAsync(value); }));
                 __builder2.CloseComponent();
             }));
             __builder.CloseComponent();
@@ -46,6 +46,8 @@ namespace Selnovia.Web.Components
         public string LabelText { get; set; }
         [Parameter]
         public DateOnly? Value { get; set; }
+        [Parameter]
+        public EventCallback<DateOnly?> ValueChanged { get; set; }
         protected override async Task OnInitializedAsync()
         {
             if (InitDate != null)

@@ -13,6 +13,7 @@ namespace Selnovia.Web.Components
             __builder.AddComponentParameter(1, "OnChange", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<TValue>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<TValue>(this, RadioValueChanged)));
             __builder.AddComponentParameter(2, "Row", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(Row));
             __builder.AddComponentParameter(3, "Column", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(Column));
+            __builder.AddComponentParameter(8, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<TValue>(Value));
             __builder.AddAttribute(4, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
             {
                 foreach (var item in Items)

@@ -159,7 +159,7 @@ namespace ZenveRel.Utils
         /// <returns></returns>
         public static string Int32ToDoubleStr(int data, int length = 2)
         {
-            return LimitLength(data.ToString("x").ToUpper(), 2);
+            return LimitLength(data.ToString("x").ToUpper(), length);
         }
         /// <summary>
         /// 10进制转2位16进制字符
@@ -298,11 +298,12 @@ namespace ZenveRel.Utils
                 int tempStartBit = 7;
                 int tempEndBit = 0;
                 if (i == startIndex) tempStartBit = startBitPosition;
-                else if (i == endIndex) tempEndBit = endBit;
+                if (i == endIndex) tempEndBit = endBitPosition;
                 for (int j = tempStartBit; j >= tempEndBit; j--)
                 {
-                    data[i] = (byte)((1 << j) & value);
-                    data[i] = (byte)(value & 255);
+                    //value 的第 (i * 8 + j - endBit) 位写入第 i 字节的第 j 位
+                    data[i] = (byte)(data[i] & ~(1 << j));
+                    data[i] = (byte)(data[i] | (((value >> (i * 8 + j - endBit)) & 1) << j));
                 }
             }
             return data;
@@ -337,7 +338,7 @@ namespace ZenveRel.Utils
             string result = string.Empty;
             foreach (var item in bytes)
             {
-                result = $"{GetBits(item, 7, 0)}{result}";
+                result = $"{Convert.ToString(GetBits(item, 7, 0), 2).PadLeft(8, '0')}{result}";
             }
             return result;
         }
@@ -353,6 +354,8 @@ namespace ZenveRel.Utils
         {
             //获取字节
             var bytes = data.Skip(startIndex).Take(length).ToArray();
+            //不足4字节时高位补零
+            Array.Resize(ref bytes, Math.Max(bytes.Length, 4));
             //转换
             return BitConverter.ToInt32(bytes, 0);
         }

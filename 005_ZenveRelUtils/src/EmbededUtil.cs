@@ -25,6 +25,10 @@ namespace ZenveRel.Utils
 
 		public static Dictionary<string, string> GetSpecifiedLocale(string name)
 		{
+			if (s_localeCaches.TryGetValue(name, out var cached))
+			{
+				return cached;
+			}
 			var text = GetSpecifiedLocaleString(name);
 			if (string.IsNullOrEmpty(text))
 			{

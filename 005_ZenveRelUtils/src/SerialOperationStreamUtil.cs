@@ -104,6 +104,10 @@ namespace ZenveRel.Utils
                 stream.ReadTimeout = 200;
                 stream.Handshake = Handshake.None;
                 stream.Encoding = Encoding.GetEncoding("utf-8");
+                //同一个串口流再次打开时先移除之前加上的事件，避免重复处理
+                stream.ErrorReceived -= Sp_ErrorReceived;
+                stream.DataReceived -= Sp_DataReceived;
+                stream.PinChanged -= Sp_PortChanged;
                 stream.ErrorReceived += new EventHandler<RJCP.IO.Ports.SerialErrorReceivedEventArgs>(Sp_ErrorReceived);
                 stream.DataReceived += new EventHandler<RJCP.IO.Ports.SerialDataReceivedEventArgs>(Sp_DataReceived);
                 stream.PinChanged += new EventHandler<SerialPinChangedEventArgs>(Sp_PortChanged);
@@ -170,7 +174,8 @@ namespace ZenveRel.Utils
             for (int j = 0; j < curt.Length; j++)
             {
                 curt[j] = resultBytes.Dequeue();
-                Buff[j] = curt[j];
+                if (j < Buff.Length)
+                    Buff[j] = curt[j];
             }
             resultBytes.Clear();
             
@@ -178,10 +183,10 @@ namespace ZenveRel.Utils
             switch (serialStatus)
             {
                 case SerialStatus.None:
+                case SerialStatus.SynInfoDone:
                     ReciverFeedbackFunc?.Invoke(curt);
                     break;
                 case SerialStatus.HandShake:
-                    ConnectFunc?.Invoke(true);
                     if (curt.Length >= 24)
                     {
                         if (curt[14] == 0x00 && curt[15] == 0x01)

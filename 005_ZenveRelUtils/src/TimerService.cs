@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace ZenveRel.Utils
@@ -9,6 +10,7 @@ namespace ZenveRel.Utils
         private int intervalInSeconds;
         private Action callback;
         private Task timerTask;
+        private CancellationTokenSource cancellation;
 
         public TimerService()
         {
@@ -25,14 +27,17 @@ namespace ZenveRel.Utils
             this.intervalInSeconds = interval;
             this.callback = callback;
             this.isRunning = true;
+            //每次启动一个新的取消标记，停止后旧的循环不再回调
+            var token = (this.cancellation = new CancellationTokenSource()).Token;
 
             // 使用Task来处理定时任务，并确保它不会阻塞UI线程
             this.timerTask = Task.Run(async () =>
             {
-                while (this.isRunning)
+                while (!token.IsCancellationRequested)
                 {
                     await Task.Delay(this.intervalInSeconds * 1000);
-                    this.callback();
+                    if (!token.IsCancellationRequested)
+                        this.callback();
                 }
             });
         }
@@ -41,8 +46,9 @@ namespace ZenveRel.Utils
         {
             if (this.isRunning)
             {
-                // 标记为停止状态，任务会在完成当前操作后结束
+                // 标记为停止状态，任务在等待结束后不再回调并退出
                 this.isRunning = false;
+                this.cancellation.Cancel();
             }
         }
     }

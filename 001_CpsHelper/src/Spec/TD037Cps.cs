@@ -214,13 +214,14 @@ namespace CpsHelper.Spec
         {
             try
             {
-                TD037_Table = TD037Reader.ReadJsonFile_TD037Cps(filePath);
-                if (TD037_Table == null)
+                var table = TD037Reader.ReadJsonFile_TD037Cps(filePath);
+                if (table == null)
                 {
                     return Task.FromResult(false);
                 }
                 else
                 {
+                    TD037_Table = table;
                     return Task.FromResult(true);
                 }
             }
@@ -238,7 +239,7 @@ namespace CpsHelper.Spec
             {
                 if (CreateBinFile())
                 {
-                    using (FileStream fileStream = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write)) //判断是否已经生成文件，如果没有生成，则创建新文件
+                    using (FileStream fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write)) //生成新文件，已有的文件则覆盖
                     {
                         fileStream.Write(Allbytes, 0, Allbytes.Length);
                         fileStream.Close();
@@ -383,20 +384,22 @@ namespace CpsHelper.Spec
                     List<byte[]> Replies = new List<byte[]>();
                     for (int i = 0; i < targetArray.Length; i++)
                     {
-                        while (targetArray[0] != 0xFE && targetArray[1] != 0x9A)
+                        while (targetArray.Length > 2 && (targetArray[0] != 0xFE || targetArray[1] != 0x9A))
                         {
                             targetArray = targetArray.Remove(targetArray[0]);
                         }
-                        if (targetArray[i] == 0x69)
+                        //结束符须在长度字节给出的包尾或之后
+                        if (targetArray.Length > 2 && targetArray[i] == 0x69 && i >= targetArray[2] + 4)
                         {
                             Replies.Add(targetArray.Take(i + 1).ToArray());
                             targetArray = targetArray.Skip(i + 1).ToArray();
+                            i = -1;
                         }
                     }
 
                     foreach (var data in Replies)
                     {
-                        LogsUtil.Info("心跳包数据回传结果" + data.ToString());
+                        LogsUtil.Info("心跳包数据回传结果" + DataConvertUtil.ByteToHexStr(data));
                         if (data[0] == 0xFE && data[1] == 0x9A && data[2] == 0x07 && data[3] == 0x06 && data[11] == 0x69)
                         {
                             if (data[6] == 0x55 && data[7] == 0x55 && data[8] == 0x55 && data[9] == 0x55)
@@ -424,14 +427,13 @@ namespace CpsHelper.Spec
                         }
                     }
                 }
-                await HandleReciverSynInfoBackEvent(e);
             }
             catch (Exception exa)
             {
                 LogsUtil.Info(exa.ToString());
             }
 
-            await Task.CompletedTask;
+            await HandleReciverSynInfoBackEvent(e);
         }
 
         public bool GetAllInfor()
@@ -517,7 +519,7 @@ namespace CpsHelper.Spec
                         {
                             CallResult = true;
                             serial.serialStatus = SerialOperationStreamUtil.SerialStatus.SynInfoDone;
-                            TD037_Table["btnNameUPData"] = Allbytes;
+                            TD037_Table["btnNameUPData"] = Allbytes.ToArray();
                             UpdateProgress?.Invoke("Success", 1, 1);
                         }
                     }
@@ -541,7 +543,7 @@ namespace CpsHelper.Spec
                         {
                             CallResult = true;
                             serial.serialStatus = SerialOperationStreamUtil.SerialStatus.SynInfoDone;
-                            TD037_Table["btnNumberUPData"] = Allbytes;
+                            TD037_Table["btnNumberUPData"] = Allbytes.ToArray();
                             UpdateProgress?.Invoke("Success", 1, 1);
                         }
                     }
@@ -631,6 +633,8 @@ namespace CpsHelper.Spec
         {
             try
             {
+                //清除上次的回传结果，发送失败或设备未回传时 CallBack 为 false
+                CallResult = false;
                 serial.DataSend(text);
 
             }

@@ -274,11 +274,12 @@ public class TD157Cps : ICps
     {
         try
         {
-            TD157_Table = TD157Reader.ReadJsonFile_TD157Cps(filePath);
-            if (TD157_Table == null) 
+            var table = TD157Reader.ReadJsonFile_TD157Cps(filePath);
+            if (table == null) 
             {
                 return Task.FromResult(false);
             }
+            TD157_Table = table;
             return Task.FromResult(true);
         }
         catch (Exception e)
@@ -296,7 +297,7 @@ public class TD157Cps : ICps
             if (CreateBinFile())
             {
                 //写入文件
-                using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write))
+                using (FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write))
                 {
                     fs.Write(Allbytes, 0, Allbytes.Length);
                     fs.Close();
@@ -471,14 +472,16 @@ public class TD157Cps : ICps
                 for (var i = 0; i < b.Length; i++)
                 {
                     //检查首字符开头的数组
-                    while (b[0] != 0xfe && b[1] != 0x9a)
+                    while (b.Length > 2 && (b[0] != 0xfe || b[1] != 0x9a))
                     {
                         b = b.Remove(b[0]);
                     }
-                    if (b[i] == 0x69)
+                    //结束符须在长度字节给出的包尾或之后
+                    if (b.Length > 2 && b[i] == 0x69 && i >= b[2] + 4)
                     {
                         result.Add(b.Take(i + 1).ToArray());
                         b = b.Skip(i + 1).ToArray();
+                        i = -1;
                     }
                 }
                 foreach(var item in result)
@@ -586,6 +589,8 @@ public class TD157Cps : ICps
         //发送数据
         try
         {
+            //清除上次的回传结果，发送失败或设备未回传时 CallBack 为 false
+            CallResult = false;
             serial.DataSend(text);
         }
         catch (Exception e)

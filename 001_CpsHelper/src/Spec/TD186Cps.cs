@@ -273,12 +273,13 @@ namespace CpsHelper.Spec
         {
             try
             {
-                TD186_Table = TD186Reader.ReadJsonFile_TD186Cps(filePath);
+                var table = TD186Reader.ReadJsonFile_TD186Cps(filePath);
 
-                if (TD186_Table == null)
+                if (table == null)
                 {
                     return Task.FromResult(false);
                 }
+                TD186_Table = table;
                 return Task.FromResult(true);
             }
             catch (Exception ex)
@@ -299,7 +300,7 @@ namespace CpsHelper.Spec
             {
                 if (CreateBinFile())
                 {
-                    using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write))
+                    using (FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write))
                     {
                         fs.Write(Allbytes, 0, Allbytes.Length);
                         fs.Close();
@@ -481,21 +482,23 @@ namespace CpsHelper.Spec
 
                     for (int i = 0; i < temp.Length; i++)
                     {
-                        while (temp[0] != 0xFE && temp[1] != 0x9A)
+                        while (temp.Length > 2 && (temp[0] != 0xFE || temp[1] != 0x9A))
                         {
                             temp = temp.Remove(temp[0]);
                         }
-                        if (temp[i] == 0x69)
+                        //结束符须在长度字节给出的包尾或之后
+                        if (temp.Length > 2 && temp[i] == 0x69 && i >= temp[2] + 4)
                         {
                             temp.Take(i + 1).ToArray();
                             bytes.Add(temp.Take(i + 1).ToArray());
                             temp = temp.Skip(i + 1).ToArray();
+                            i = -1;
                         }
                     }
 
                     foreach (var item in bytes)
                     {
-                        LogsUtil.Info("心跳包数据回传结果" + item.ToString());
+                        LogsUtil.Info("心跳包数据回传结果" + DataConvertUtil.ByteToHexStr(item));
                         if (item[0] == 0xFE && item[1] == 0x9A && item[2] == 05 && item[9] == 0x69)
                         {
                             if (item[5] == 0x55 && item[6] == 0x55 && item[7] == 0x55 || item[5] == 0xF2 && item[6] == 0xF2 && item[7] == 0xF2)
@@ -606,6 +609,8 @@ namespace CpsHelper.Spec
         {
             try
             {
+                //清除上次的回传结果，发送失败或设备未回传时 CallBack 为 false
+                CallResult = false;
                 serial.DataSend(text);
             }
             catch (Exception ex)

@@ -37,7 +37,7 @@ public class Mx_DForm<SelectedItem> : ComponentBase where SelectedItem : class
             var compParam = item.Value;
             if (compParam.Parameters != null && compParam.Parameters.ContainsKey("Required") && compParam.Parameters["Required"].ToString().ToLower() == "true")
             {
-                switch (compParam.Type.Name)
+                switch (compParam.Type.Name.Split('`')[0])
                 {
                     case nameof(Mx_Input_DF<string>):
                         //输入框
@@ -98,7 +98,7 @@ public class Mx_DForm<SelectedItem> : ComponentBase where SelectedItem : class
                 var compParam = compParamKey.Value;
                 if (compParam.Type != null)
                 {
-                    switch (compParam.Type.Name)
+                    switch (compParam.Type.Name.Split('`')[0])
                     {
                         case nameof(Mx_Input_DF<string>):
                             //输入框
@@ -281,6 +281,7 @@ public class Mx_DForm<SelectedItem> : ComponentBase where SelectedItem : class
                     var parameteRadio = new Dictionary<string, object>(5)
                     {
 
+                        { nameof(Mx_RadioGroup_DF<SelectedItem, string, string>.Required),item.required},
                         { nameof(Mx_RadioGroup_DF<string,string, string>.Label),item.title},
                         { nameof(Mx_RadioGroup_DF<string,string, string>.Items), item.items },
                         { nameof(Mx_RadioGroup_DF<SelectedItem, string, string>.ColumsName), GetColumsClass(item.colums) },
@@ -365,6 +366,7 @@ public class Mx_DForm<SelectedItem> : ComponentBase where SelectedItem : class
                 case CompEnum.DateTimePicker:
                     var parameteDateTimePicker = new Dictionary<string, object>(5)
                     {
+                        { nameof(Mx_DateTimePicker_DF.Required),item.required},
                         { nameof(Mx_DateTimePicker_DF.LabelText),item.title},
                     };
                     var uuid7 = item.uuid; // 局部变量，确保捕获当前item

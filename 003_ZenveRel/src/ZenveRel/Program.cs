@@ -75,8 +75,9 @@ class Program
             appBuilder.StartWithClassicDesktopLifetime(args);
            
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            Console.Error.WriteLine(ex);
         }
         finally
         {

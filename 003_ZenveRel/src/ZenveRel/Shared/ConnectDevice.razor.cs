@@ -416,6 +416,10 @@ public class ConnectDevice : ProComponentBase
                 {
                     sysId = await SessionStorageSer.GetItem<string>("TD186_SystemId");
                 }
+                else if (Spec == "TD037")
+                {
+                    sysId = await SessionStorageSer.GetItem<string>("TD037_SystemId");
+                }
 
                 await Task.Delay(1000);
                 var connectStatus = await SessionStorageSer.GetItem<bool?>("IsConnected");
@@ -468,8 +472,7 @@ public class ConnectDevice : ProComponentBase
                 {
                     Entry = new VMMsgData(MsgType.DisconnectDevice)
                 });
-                var portNumObj = await SessionStorageSer.GetItem<string>("Spec");
-                CpsService.ClosePort((string)portNumObj);
+                CpsService.ClosePort(Spec);
                 await InvokeAsync(() => StateHasChanged());
                 NavMan.NavigateTo("/", false, false);
             }
@@ -510,8 +513,7 @@ public class ConnectDevice : ProComponentBase
                 {
                     Entry = new VMMsgData(MsgType.DisconnectDevice)
                 });
-                var portNumObj = await SessionStorageSer.GetItem<string>("Spec");
-                CpsService.ClosePort((string)portNumObj);
+                CpsService.ClosePort(Spec);
                 await InvokeAsync(() => StateHasChanged());
                 NavMan.NavigateTo("/", false, false);
             }

@@ -22,7 +22,6 @@ public class MainLayout : LayoutComponentBase, IDisposable
     [Inject] private I18n I18n { get; set; }
     [Inject] private IDispatchService<VMMsgData> DispatchService { get; set; }
     [Inject] private ISessionStorageService SessionStorageSer { get; set; }
-    [Inject] private NavigationManager NavMan { get; set; }
 
     private List<VMMenu> Menu = new();
 
@@ -71,7 +70,6 @@ public class MainLayout : LayoutComponentBase, IDisposable
         builder.CloseComponent();
         //锚点链接（如语言切换的 "#;"）留在当前页面
         builder.OpenComponent<AnckorNavigation>(13);
-        builder.SetKey(NavMan.ToAbsoluteUri(NavMan.Uri).AbsolutePath);
         builder.CloseComponent();
         builder.OpenElement(2, "div");
         builder.AddAttribute(3, "style", "display:flex");

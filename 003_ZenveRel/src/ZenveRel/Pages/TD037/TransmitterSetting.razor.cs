@@ -172,6 +172,8 @@ namespace ZenveRel.Pages.TD037
                 {
                     col.OpenComponent<MxDatePicker>(0);
                     col.AddAttribute(1, "InitDate", selectedDateTime);
+                    col.AddAttribute(2, "Value", (DateOnly?)selectedDateTime);
+                    col.AddAttribute(3, "ValueChanged", EventCallback.Factory.Create<DateOnly?>(this, v => selectedDateTime = v ?? selectedDateTime));
                     col.CloseComponent();
                 });
                 AddCol(row, 2, 6, "display: flex; align-items: center;", col =>
@@ -474,6 +476,7 @@ namespace ZenveRel.Pages.TD037
             }
             catch (Exception ex)
             {
+                await ShowMsgInfo(this.T("应用") + " " + this.T("失败"), AlertTypes.Warning);
                 return false;
             }
         }
@@ -533,7 +536,7 @@ namespace ZenveRel.Pages.TD037
             var item = TransmitterSetSer.GetItem<TD037_TransmitterSetting>();
             if (item != null)
             {
-                Model = item;
+                this.Model = item;
                 CpsHelper.Spec.TD037Cps.TD037_Table.Remove("TransmitterSettingData");
                 CpsHelper.Spec.TD037Cps.TD037_Table.Add("TransmitterSettingData", item);
             }
@@ -577,7 +580,7 @@ namespace ZenveRel.Pages.TD037
                 }
                 catch (Exception e)
                 {
-
+                    await Selnovia.Blazor.PopupServiceExtensions.EnqueueSnackbarAsync(this.PopupService, this.T("恢复出厂设置失败"), AlertTypes.Warning);
                 }
                 await InvokeAsync(StateHasChanged);
             }

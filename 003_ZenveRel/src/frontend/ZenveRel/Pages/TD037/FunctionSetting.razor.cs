@@ -140,6 +140,7 @@ namespace ZenveRel.Pages.TD037
             }
             catch (Exception ex)
             {
+                await ShowMsgInfo(this.T("应用") + " " + this.T("失败"), AlertTypes.Warning);
                 return false;
             }
         }
@@ -236,6 +237,7 @@ namespace ZenveRel.Pages.TD037
             {
                 item.KeyboardID = systemId;
                 Model = item;
+                SetDateTime(item.SetDate != default ? item.SetDate : DateTime.Now);
                 await ShowMsgInfo(this.T("同步指令") + " " + this.T("成功"), AlertTypes.Success);
             }
             else
