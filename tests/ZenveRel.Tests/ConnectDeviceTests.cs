@@ -4,6 +4,7 @@ using Selnovia.Blazor;
 using ZenveRel.Model.VM;
 using ZenveRel.Services;
 using ZenveRel.Shared;
+using ZenveRel.Utils;
 
 namespace ZenveRel.Tests;
 
@@ -34,9 +35,12 @@ public class ConnectDeviceTests
         await TestApp.WaitUntil(() => context.Snackbars().Contains("System ID: 261"));
         Assert.Equal("261", context.Get<SystemIDServices>().GetSystemId());
 
+        // another model chosen meanwhile: the port of the connected one is still the one closed
+        await context.Get<ISessionStorageService>().SetItem("Spec", "TD037");
         device.Stop();
         await TestApp.WaitUntil(() => context.Snackbars().Contains("Connection lost"), 12);
         await TestApp.WaitUntil(() => navigation.Uri == navigation.BaseUri);
+        Assert.False(SerialOperationStreamUtil.stream.IsOpen);
     }
 
     [Fact]

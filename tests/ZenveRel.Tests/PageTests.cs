@@ -62,9 +62,11 @@ public class PageTests
         var cut = context.Render<TransmitterSetting>();
         cut.FindAll("input")[0].Input("261");
         cut.FindAll("input[type=password]")[0].Input("1234");
+        cut.Find(".m-menu input").Click();
+        cut.Find("input[type=date]").Change("2025-03-04");
         cut.Click("Apply");
         await TestApp.WaitUntil(() => context.Snackbars().Contains("Apply succeeded"));
-        Assert.Contains(device.Lines, line => line.StartsWith("recv FE 9A 18 16 01 05 01"));
+        Assert.Contains(device.Lines, line => line.StartsWith("recv FE 9A 18 16 01 05 01 19 03 04 02"));
         Assert.Equal("1234", context.Render<TransmitterSetting>().Find("input[type=password]").GetAttribute("value"));
     }
 
@@ -133,5 +135,10 @@ public class PageTests
         Assert.Contains("recv FE 9A 02 19 01 05 06 69", device.Lines);
         cut.WaitForAssertion(() => Assert.Equal("30", cut.FindAll("input")[2].GetAttribute("value")));
         Assert.Equal(30, ((TD037_FunctionSetting)TD037Cps.TD037_Table["FunctionSettingData"]).Extension_ResponseTime);
+        // the device's answers are still read after the sync
+        cut.FindAll("input")[0].Input("1");
+        cut.FindAll("input")[1].Input("Table 7");
+        cut.Click("Apply");
+        await TestApp.WaitUntil(() => context.Snackbars().Contains("Apply succeeded"));
     }
 }

@@ -1,5 +1,7 @@
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using Selnovia.Web.Components;
 using ZenveRel.Model.Spec;
 using ZenveRel.Model.VM;
 using ZenveRel.Services;
@@ -57,6 +59,29 @@ public class ShellTests
         cut.WaitForAssertion(() => Assert.Contains("Sorry, there's nothing at this address.", cut.Markup));
         Assert.Contains("Connect device", cut.Markup);
         Assert.Contains("href=\"TD186/Info\"", cut.Markup);
+    }
+
+    [Fact]
+    public async Task Anchor_links_stay_on_the_current_page_and_links_to_other_pages_go_there()
+    {
+        using var context = TestApp.Create();
+        var navigation = new LinkNavigationManager();
+        context.Services.AddSingleton<NavigationManager>(navigation);
+        var cut = context.Render<Main>();
+        navigation.NavigateTo("TD157/Settings?tab=2");
+        await cut.InvokeAsync(() => navigation.Click("#;"));
+        Assert.Equal("http://localhost/TD157/Settings?tab=2#;", navigation.Uri);
+        await cut.InvokeAsync(() => navigation.Click("TD157/Info#top"));
+        Assert.Equal("http://localhost/TD157/Info#top", navigation.Uri);
+    }
+
+    [Fact]
+    public void Radio_group_shows_the_value_it_is_given()
+    {
+        using var context = TestApp.Create();
+        var cut = context.Render<MxRadioGroup<string, string, string>>(p => p
+            .Add(g => g.Items, new List<string> { "a", "b" }).Add(g => g.ItemText, s => s).Add(g => g.ItemValue, s => s).Add(g => g.Value, "b"));
+        Assert.Equal(new[] { false, true }, cut.FindAll("input[type=radio]").Select(r => r.HasAttribute("checked")));
     }
 }
 

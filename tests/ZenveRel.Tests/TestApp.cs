@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using Bunit;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using Selnovia.Blazor;
 using ZenveRel.Ext;
@@ -95,5 +96,39 @@ public sealed class Device : IDisposable
         if (!device.HasExited) Stop();
         socat.Kill();
         socat.WaitForExit();
+    }
+}
+
+/// <summary>
+/// A NavigationManager on which a link can be clicked: the click asks the location changing handlers as an intercepted link does.
+/// As in the browser, going to a fragment of the same page raises no LocationChanged.
+/// </summary>
+public sealed class LinkNavigationManager : NavigationManager
+{
+    public LinkNavigationManager() => Initialize("http://localhost/", "http://localhost/");
+
+    public async Task Click(string href)
+    {
+        var uri = ToAbsoluteUri(href).ToString();
+        if (await NotifyLocationChangingAsync(uri, null, true))
+        {
+            Go(uri, true);
+        }
+    }
+
+    protected override void NavigateToCore(string uri, NavigationOptions options) => Go(ToAbsoluteUri(uri).ToString(), false);
+
+    protected override void SetNavigationLockState(bool value)
+    {
+    }
+
+    private void Go(string uri, bool intercepted)
+    {
+        var samePage = uri.Contains('#') && uri.Split('#')[0] == Uri.Split('#')[0];
+        Uri = uri;
+        if (!samePage)
+        {
+            NotifyLocationChanged(intercepted);
+        }
     }
 }
