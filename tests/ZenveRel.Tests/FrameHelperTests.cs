@@ -129,9 +129,9 @@ public class FrameHelperTests
         int first = 0, second = 0;
         timer.Start(1, () => first++);
         timer.Start(1, () => second++);
-        await Task.Delay(1500);
+        await TestApp.WaitUntil(() => second > 0);
         timer.Stop();
-        await Task.Delay(1000);
+        await Task.Delay(1500);
         Assert.Equal((0, 1), (first, second));
     }
 
