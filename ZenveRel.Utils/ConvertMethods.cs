@@ -28,18 +28,18 @@ namespace ZenveRel.Utils
         }
         public static string StrToHEX(string data)
         {
-            string str6 = Convert.ToInt32(data).ToString("x").ToUpper();
-            while (2 > str6.Length)
+            string hex = Convert.ToInt32(data).ToString("x").ToUpper();
+            while (2 > hex.Length)
             {
-                str6 = "0" + str6;
+                hex = "0" + hex;
             }
-            return str6;
+            return hex;
         }
         public static string HEXToStr(string data)
         {
             return int.Parse(data, System.Globalization.NumberStyles.HexNumber).ToString();
         }
-        public static string R(this string value, int length)
+        public static string ToHex(this string value, int length)
         {
             return StrToHEX(Convert.ToInt32(value).ToString()).PadLeft(length, '0');
         }

@@ -104,7 +104,7 @@ namespace ZenveRel.Utils
         /// </summary>
         /// <param name="str"></param>
         /// <returns></returns>
-        public static byte[] ToUTF16(string hexString)
+        public static byte[] HexStrToBytes(string hexString)
         {
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)
@@ -212,7 +212,7 @@ namespace ZenveRel.Utils
         /// </summary>
         /// <param name="data"></param>
         /// <returns></returns>
-        public static int NumToBytes(byte[] bytes)
+        public static int BytesToNum(byte[] bytes)
         {
             int num = 0;
             for (int i = 0, len = bytes.Length; i < len; i++)

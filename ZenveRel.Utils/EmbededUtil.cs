@@ -10,7 +10,7 @@ namespace ZenveRel.Utils
 {
 	public class EmbededUtil
 	{
-		public static Assembly assembly = typeof(Class1).GetTypeInfo().Assembly;
+		public static Assembly assembly = typeof(I18nAssets).GetTypeInfo().Assembly;
 
 		public static Dictionary<string, string> GetRes()
 		{

@@ -285,7 +285,7 @@ namespace ZenveRel.Utils
         /// <returns></returns>
         public static void SendHex(string data)
         {
-            byte[] bytes = DataConvertUtil.ToUTF16(data);
+            byte[] bytes = DataConvertUtil.HexStrToBytes(data);
             stream.Write(bytes, 0, bytes.Length);
         }
 

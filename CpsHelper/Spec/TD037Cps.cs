@@ -153,14 +153,14 @@ namespace CpsHelper.Spec
                 InitFactoryData();
                 if (GetAllInfor())
                 {
-                    byte[] yourArray = new byte[52470];
-                    Array.Copy(Allbytes, 0, yourArray, 0, 52470);
+                    byte[] writeBytes = new byte[52470];
+                    Array.Copy(Allbytes, 0, writeBytes, 0, 52470);
 
                     int packageSize = 1024;
-                    serial.totalpackage = (int)Math.Ceiling(Convert.ToDouble(yourArray.Length) / packageSize);
+                    serial.totalpackage = (int)Math.Ceiling(Convert.ToDouble(writeBytes.Length) / packageSize);
                     do
                     {
-                        byte[] sendMsgBytes = yourArray.Skip(serial.packageIndex * packageSize).Take(packageSize).ToArray();
+                        byte[] sendMsgBytes = writeBytes.Skip(serial.packageIndex * packageSize).Take(packageSize).ToArray();
                         string packageMark = DataConvertUtil.ASCIItoHEX("RDTP");
                         string packageData = $"{GetPackageNum(sendMsgBytes.Length + 6, 2)}0100{GetPackageNum(serial.packageIndex, 2)}{GetPackageNum(serial.totalpackage, 2)}{DataConvertUtil.ByteToHexStr(sendMsgBytes).Replace(" ", "")}";
                         var sendMsg = packageMark + "0100000000000000" + packageData;
@@ -374,10 +374,7 @@ namespace CpsHelper.Spec
         {
             try
             {
-                byte[] feedbackBag;
-                feedbackBag = new byte[e.Length];
-                Array.Clear(feedbackBag, 0, feedbackBag.Length);
-                feedbackBag = e.ToArray();
+                byte[] feedbackBag = e.ToArray();
                 if (feedbackBag.Length >= 10)
                 {
                     byte[] targetArray = feedbackBag;
@@ -406,9 +403,9 @@ namespace CpsHelper.Spec
                             {
                                 isConnect = true;
                                 HeartbeatBagNum++;
-                                string str1 = data[4].ToString("X2");
-                                string str2 = data[5].ToString("X2");
-                                TD037_sysyemId = Convert.ToInt32(str1 + str2, 16).ToString();
+                                string idHigh = data[4].ToString("X2");
+                                string idLow = data[5].ToString("X2");
+                                TD037_sysyemId = Convert.ToInt32(idHigh + idLow, 16).ToString();
                             }
                             if (data[6] == 0xAA && data[7] == 0xAA && data[8] == 0xAA && data[9] == 0xAA && data[11] == 0x69)
                             {
@@ -428,9 +425,9 @@ namespace CpsHelper.Spec
                     }
                 }
             }
-            catch (Exception exa)
+            catch (Exception ex)
             {
-                LogsUtil.Info(exa.ToString());
+                LogsUtil.Info(ex.ToString());
             }
 
             await HandleReciverSynInfoBackEvent(e);
@@ -494,10 +491,7 @@ namespace CpsHelper.Spec
         {
             try
             {
-                byte[] feedbackBag;
-                feedbackBag = new byte[e.Length];
-                Array.Clear(feedbackBag, 0, feedbackBag.Length);
-                feedbackBag = e.ToArray();
+                byte[] feedbackBag = e.ToArray();
                 if (PageDataCrc16Ver(feedbackBag))
                 {
                     if (feedbackBag[0] == 0xFE && feedbackBag[1] == 0x9A && feedbackBag[2] == 0xCB && (feedbackBag[4] == 0x32 && feedbackBag[207] == 0x69))
@@ -694,9 +688,9 @@ namespace CpsHelper.Spec
                 int Crc16Count = currentPageByte[2] > 6 ? currentPageByte[2] - 6 : 0;
                 if ((currentPageByte.Length - 6) >= Crc16Count)
                 {
-                    byte[] hexMz = (currentPageByte.Skip(currentPageByte.Length - 2).Take(1).ToArray());
+                    byte[] checksumByte = (currentPageByte.Skip(currentPageByte.Length - 2).Take(1).ToArray());
                     strBCC = ConvertMethods.StrToHEX(ConvertMethods.CheckDigit2((currentPageByte.Skip(3).Take(currentPageByte.Length - 5).ToArray())));                    
-                    if (!DataConvertUtil.ByteToHexStr(hexMz).Replace(" ", "").Equals(strBCC))
+                    if (!DataConvertUtil.ByteToHexStr(checksumByte).Replace(" ", "").Equals(strBCC))
                     {
                         return false;
                     }

@@ -116,12 +116,12 @@ public class TD157Cps : ICps
     //判断读取握手是否成功 
     private bool TD157_HandShakeDone()
     {
-        int num = 1;
+        int waitCount = 1;
         while (serial.serialFeedbackStatus != SerialFeedbackStatus.Init)
         { 
-            num++;
+            waitCount++;
             Task.Delay(100).Wait();
-            if (num > 10)
+            if (waitCount > 10)
             {
                 return false;
             }
@@ -200,23 +200,23 @@ public class TD157Cps : ICps
                 //将写频容器中的码值和参数值转储到allByteData
                 Array.Copy(Allbytes, 0, allByteData, 0, 52470);
                 //包长度配置，左侧不要随意修改
-                int PackageLength = 1024;
+                int packageSize = 1024;
                 //总包数向上取整赋给 serial.totalpackage
-                serial.totalpackage = (int)Math.Ceiling(Convert.ToDouble(allByteData.Length) / PackageLength);
+                serial.totalpackage = (int)Math.Ceiling(Convert.ToDouble(allByteData.Length) / packageSize);
                 do
                 {
                     //正常情况取allByteData的中1024字节
-                    byte[] resultBytes = allByteData.Skip(serial.packageIndex * PackageLength).Take(PackageLength).ToArray();
+                    byte[] resultBytes = allByteData.Skip(serial.packageIndex * packageSize).Take(packageSize).ToArray();
 
                     string packageLength = GetPackageNum(resultBytes.Length + 6, 2);
 
                     //帧头
-                    string co = DataConvertUtil.ASCIItoHEX("RDTP");
+                    string packageMark = DataConvertUtil.ASCIItoHEX("RDTP");
                     string content = packageLength
                     + "0100" + GetPackageNum(serial.packageIndex, 2)
                     + GetPackageNum(serial.totalpackage, 2) + DataConvertUtil.ByteToHexStr(resultBytes).Replace(" ", "");
 
-                    string order = co + "0100000000000000" + content;
+                    string order = packageMark + "0100000000000000" + content;
                     //待下发数据帧转换，下发16进制
                     serial.DataSend(order + CRCUtil.CalculateCRC16(order, (short)(order.Length / 2), 2) + "FF");
                    
@@ -456,12 +456,8 @@ public class TD157Cps : ICps
     {
         try
         {
-            //初始化回传的byte数组长度
-            byte[] res = new byte[datas.Length];
-            //用0清空
-            Array.Clear(res, 0, res.Length);
             //转储回传数据
-            res = datas.ToArray();
+            byte[] res = datas.ToArray();
 
             if (res.Length >= 10)
             {
@@ -493,9 +489,9 @@ public class TD157Cps : ICps
                         {
                             isConnect = true;
                             HeartbeatBagNum++;
-                            string value1 = item[3].ToString("X2");
-                            string value2 = item[4].ToString("X2");
-                            TD157_sysyemId = Convert.ToInt32(value1 + value2, 16).ToString();
+                            string idHigh = item[3].ToString("X2");
+                            string idLow = item[4].ToString("X2");
+                            TD157_sysyemId = Convert.ToInt32(idHigh + idLow, 16).ToString();
                         }
                         if (item[5] == 0xAA && item[6] == 0xAA && item[7] == 0xAA && item[9] == 0x69)
                         {
@@ -517,9 +513,9 @@ public class TD157Cps : ICps
                 }
             }
         }
-        catch (Exception exp)
+        catch (Exception ex)
         {
-            LogsUtil.Info(exp.ToString());
+            LogsUtil.Info(ex.ToString());
         }
         await Task.CompletedTask;
     }

@@ -162,10 +162,10 @@ namespace CpsHelper.Spec
                 {
                     /// 发送数据
                     string head = DataConvertUtil.ASCIItoHEX("RDTP");
-                    string dataCenterBodyLength = GetPackageNum(serial.packageIndex, 2);
+                    string packageIndexHex = GetPackageNum(serial.packageIndex, 2);
                     string thisData = "";
                     string data;
-                    thisData = head + "01000000000000000800010200000100" + dataCenterBodyLength;
+                    thisData = head + "01000000000000000800010200000100" + packageIndexHex;
                     data = thisData + CRCUtil.CalculateCRC16(thisData, Convert.ToInt16(44 / 2), 2) + "FF";
                     serial.DataSend(data);
                     int isFinishCount = 0;
@@ -207,12 +207,12 @@ namespace CpsHelper.Spec
                     Array.Copy(Allbytes, 0, writebytes, 0, 52470);
 
                     //一个通讯包读取或写入的字节数量
-                    int packageNUm = 1024;
+                    int packageSize = 1024;
                     //一个整个程序所需发送的所有包数
-                    serial.totalpackage = (int)Math.Ceiling(Convert.ToDouble(writebytes.Length) / packageNUm);
+                    serial.totalpackage = (int)Math.Ceiling(Convert.ToDouble(writebytes.Length) / packageSize);
                     do
                     {
-                        byte[] sendBytes = writebytes.Skip(serial.packageIndex * packageNUm).Take(packageNUm).ToArray();
+                        byte[] sendBytes = writebytes.Skip(serial.packageIndex * packageSize).Take(packageSize).ToArray();
                         string head = DataConvertUtil.ASCIItoHEX("RDTP");
                         string thisDataBody = GetPackageNum(sendBytes.Length + 6, 2)
                             + "0100" + GetPackageNum(serial.packageIndex, 2)
@@ -471,10 +471,7 @@ namespace CpsHelper.Spec
         {
             try
             {
-                byte[] buffer = new byte[e.Length];
-                Array.Clear(buffer, 0, buffer.Length);
-
-                buffer = e.ToArray();
+                byte[] buffer = e.ToArray();
                 if (buffer.Length >= 10)
                 {
                     byte[] temp = buffer;
@@ -489,7 +486,6 @@ namespace CpsHelper.Spec
                         //结束符须在长度字节给出的包尾或之后
                         if (temp.Length > 2 && temp[i] == 0x69 && i >= temp[2] + 4)
                         {
-                            temp.Take(i + 1).ToArray();
                             bytes.Add(temp.Take(i + 1).ToArray());
                             temp = temp.Skip(i + 1).ToArray();
                             i = -1;
@@ -505,9 +501,9 @@ namespace CpsHelper.Spec
                             {
                                 isConnect = true;
                                 HeartbeatBagNum++;
-                                string csn1 = item[3].ToString("X2");
-                                string csn2 = item[4].ToString("X2");
-                                TD186_sysyemId = Convert.ToInt32(csn1 + csn2, 16).ToString();
+                                string idHigh = item[3].ToString("X2");
+                                string idLow = item[4].ToString("X2");
+                                TD186_sysyemId = Convert.ToInt32(idHigh + idLow, 16).ToString();
                             }
                             if (item[5] == 0xAA && item[6] == 0xAA && item[7] == 0xAA && item[9] == 105)
                             {

@@ -17,8 +17,8 @@ public class FrameHelperTests
     [Fact]
     public void R_writes_a_decimal_text_as_hex_of_the_given_width()
     {
-        Assert.Equal("0105", "261".R(4));
-        Assert.Equal("3C", "60".R(2));
+        Assert.Equal("0105", "261".ToHex(4));
+        Assert.Equal("3C", "60".ToHex(2));
     }
 
     [Fact]

@@ -26,11 +26,11 @@ namespace CpsHelper.Spec.TD157
 
         private static int ReadFromJson(IConfigurationRoot configuration, string name)
         {
-            var foo = configuration.GetSection(name);
-            if (foo != null && foo.Value != null)
+            var section = configuration.GetSection(name);
+            if (section != null && section.Value != null)
             {
                 int result;
-                if (int.TryParse(foo.Value, out result))
+                if (int.TryParse(section.Value, out result))
                 {
                     return result;
                 }
@@ -46,10 +46,10 @@ namespace CpsHelper.Spec.TD157
         }
         private static object ReadObjectFromJson(IConfigurationRoot configuration, string name)
         {
-            var foo = configuration.GetSection(name);
-            if (foo != null && foo.Value != null)
+            var section = configuration.GetSection(name);
+            if (section != null && section.Value != null)
             {
-                return foo.Value;
+                return section.Value;
             }
             else
             {

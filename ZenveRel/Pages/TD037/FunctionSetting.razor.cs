@@ -151,25 +151,25 @@ namespace ZenveRel.Pages.TD037
         public void WriteSetting(string Spec, TD037_FunctionSetting obj)
         {
             var year = obj.SetDate.Year.ToString();
-            var dataStr = $"{obj.KeyboardID.R(4)}"
-                + $"{obj.ExtensionID.R(4)}"
+            var dataStr = $"{obj.KeyboardID.ToHex(4)}"
+                + $"{obj.ExtensionID.ToHex(4)}"
                 + $"{ConvertMethods.StrToHexStr(obj.Extension_Name ?? "")}"
-                + $"{obj.Extension_ResponseTime.ToString().R(2)}"
-                + $"{obj.Extension_Sound.ToString().R(2)}"
-                + $"{obj.Extension_Bell.ToString().R(2)}"
-                + $"{obj.Extension_Vibration.ToString().R(2)}"
-                + $"{obj.Language.ToString().R(2)}"
+                + $"{obj.Extension_ResponseTime.ToString().ToHex(2)}"
+                + $"{obj.Extension_Sound.ToString().ToHex(2)}"
+                + $"{obj.Extension_Bell.ToString().ToHex(2)}"
+                + $"{obj.Extension_Vibration.ToString().ToHex(2)}"
+                + $"{obj.Language.ToString().ToHex(2)}"
                 + $"{Flag(obj.Extension_Lighting)}"
                 + $"{Flag(obj.MenuLock)}"
-                + $"{year.Substring(year.Length - 2).R(2)}"//后两位
-                + $"{obj.SetDate.Month.ToString().R(2)}"
-                + $"{obj.SetDate.Day.ToString().R(2)}"
-                + $"{((int)obj.SetDate.DayOfWeek).ToString().R(2)}"
-                + $"{obj.SetDate.Hour.ToString().R(2)}"
-                + $"{obj.SetDate.Minute.ToString().R(2)}"
-                + $"{obj.SetDate.Second.ToString().R(2)}"
+                + $"{year.Substring(year.Length - 2).ToHex(2)}"//后两位
+                + $"{obj.SetDate.Month.ToString().ToHex(2)}"
+                + $"{obj.SetDate.Day.ToString().ToHex(2)}"
+                + $"{((int)obj.SetDate.DayOfWeek).ToString().ToHex(2)}"
+                + $"{obj.SetDate.Hour.ToString().ToHex(2)}"
+                + $"{obj.SetDate.Minute.ToString().ToHex(2)}"
+                + $"{obj.SetDate.Second.ToString().ToHex(2)}"
                 + string.Concat(new[] { obj.Key_Call, obj.Key_Cancel, obj.Key_Pay, obj.Key_Waiter, obj.Key_Order, obj.Key_Water, obj.Key_Help,
-                    obj.Key_Cleaner, obj.Key_Emergent, obj.Key_Perfect, obj.Key_Good, obj.Key_Average, obj.Key_Lousy }.Select(key => key.ToString().R(2)))
+                    obj.Key_Cleaner, obj.Key_Emergent, obj.Key_Perfect, obj.Key_Good, obj.Key_Average, obj.Key_Lousy }.Select(key => key.ToString().ToHex(2)))
                 + Timing(obj.IsOpen1, obj.Hour1, obj.Minute1, obj.Sunday1, obj.Monday1, obj.Tuesday1, obj.Wednesday1, obj.Thursday1, obj.Friday1, obj.Saturday1)
                 + Timing(obj.IsOpen2, obj.Hour2, obj.Minute2, obj.Sunday2, obj.Monday2, obj.Tuesday2, obj.Wednesday2, obj.Thursday2, obj.Friday2, obj.Saturday2)
                 + Timing(obj.IsOpen8, obj.Hour8, obj.Minute8, obj.Sunday8, obj.Monday8, obj.Tuesday8, obj.Wednesday8, obj.Thursday8, obj.Friday8, obj.Saturday8)
@@ -182,7 +182,7 @@ namespace ZenveRel.Pages.TD037
         //定时：开关、时、分、周日到周六
         private static string Timing(bool isOpen, int hour, int minute, params bool[] days)
         {
-            return Flag(isOpen) + hour.ToString().R(2) + minute.ToString().R(2) + string.Concat(days.Select(Flag));
+            return Flag(isOpen) + hour.ToString().ToHex(2) + minute.ToString().ToHex(2) + string.Concat(days.Select(Flag));
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace ZenveRel.Pages.TD037
         {
             var specName = await SessionStorageSer.GetItem<string>("Spec");
             var systemId = SystemIdSer.GetSystemId();
-            var dataStr = (systemId ?? "0").R(4);
+            var dataStr = (systemId ?? "0").ToHex(4);
             TD037Cps.TD037_Table.Remove("FunctionSettingData");
             CpsService.SendData("FE9A0219" + dataStr + ConvertMethods.StrToHEX(ConvertMethods.CheckDigit(dataStr)) + "69", specName);
             await CpsService.CallBack(specName);

@@ -502,25 +502,25 @@ namespace ZenveRel.Pages.TD037
 
             var second = obj.SetDate.Second.ToString();
 
-            var dataStr = $"{obj.KeyboardID.ToString().R(4)}"
-                + $"{obj.Extension_Sound.ToString().R(2)}"
-                + $"{year.Substring(year.Length - 2).R(2)}"//后两位
-                + $"{mouth.ToString().R(2)}"
-                + $"{day.R(2)}"
-                + $"{week.ToString().R(2)}"
-                + $"{hour.ToString().R(2)}"
-                + $"{minute.ToString().R(2)}"
-                + $"{second.ToString().R(2)}"
-                + $"{obj.IsOpen1.ToString().R(2)}"
-                + $"{obj.Hour1.ToString().R(2)}"
-                + $"{obj.Minute1.ToString().R(2)}"
-                + $"{obj.CallNumber1.R(4)}"
-                + $"{obj.IsOpen2.ToString().R(2)}"
-                + $"{obj.Hour2.ToString().R(2)}"
-                + $"{obj.Minute2.ToString().R(2)}"
-                + $"{obj.CallNumber2.R(4)}"
-                + $"{obj.passwordStr.R(4)}"
-                + $"{obj.Language.ToString().R(2)}";
+            var dataStr = $"{obj.KeyboardID.ToString().ToHex(4)}"
+                + $"{obj.Extension_Sound.ToString().ToHex(2)}"
+                + $"{year.Substring(year.Length - 2).ToHex(2)}"//后两位
+                + $"{mouth.ToString().ToHex(2)}"
+                + $"{day.ToHex(2)}"
+                + $"{week.ToString().ToHex(2)}"
+                + $"{hour.ToString().ToHex(2)}"
+                + $"{minute.ToString().ToHex(2)}"
+                + $"{second.ToString().ToHex(2)}"
+                + $"{obj.IsOpen1.ToString().ToHex(2)}"
+                + $"{obj.Hour1.ToString().ToHex(2)}"
+                + $"{obj.Minute1.ToString().ToHex(2)}"
+                + $"{obj.CallNumber1.ToHex(4)}"
+                + $"{obj.IsOpen2.ToString().ToHex(2)}"
+                + $"{obj.Hour2.ToString().ToHex(2)}"
+                + $"{obj.Minute2.ToString().ToHex(2)}"
+                + $"{obj.CallNumber2.ToHex(4)}"
+                + $"{obj.passwordStr.ToHex(4)}"
+                + $"{obj.Language.ToString().ToHex(2)}";
             CpsService.SendData("FE9A1816" + dataStr + ConvertMethods.StrToHEX(ConvertMethods.CheckDigit(dataStr.ToUpper())) + "69", Spec);
 
         }

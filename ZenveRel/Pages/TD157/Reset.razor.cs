@@ -97,13 +97,13 @@ public class Reset : ProComponentBase
     public void WriteSetting(string Spec, TD157_FunctionSetting obj)
     { // Main Parameter\Extend Parameter
         string S = "09";
-        var temp_SystemID = ConvertMethods.R(obj.KeyboardID.ToString(), 4);
-        var temp_ExtensionVolume = ConvertMethods.R(obj.Extension_Buzzer.ToString(), 2);//扩展音量
-        var temp_SingleOff = ConvertMethods.R(obj.Extension_ResponseTime.ToString(), 2);//扩展响应时间
+        var temp_SystemID = ConvertMethods.ToHex(obj.KeyboardID.ToString(), 4);
+        var temp_ExtensionVolume = ConvertMethods.ToHex(obj.Extension_Buzzer.ToString(), 2);//扩展音量
+        var temp_SingleOff = ConvertMethods.ToHex(obj.Extension_ResponseTime.ToString(), 2);//扩展响应时间
         var Extension_Vibration = obj.Extension_Vibration ? "4E" : "46";
-        var temp_Extension_Lighting = ConvertMethods.R(obj.Extension_Lighting.ToString(), 2);//扩展灯光
+        var temp_Extension_Lighting = ConvertMethods.ToHex(obj.Extension_Lighting.ToString(), 2);//扩展灯光
 
-        var temp_Extension_AlarmStatus = ConvertMethods.R(obj.Extension_AlarmDuration.ToString(), 2);//扩展报警时长
+        var temp_Extension_AlarmStatus = ConvertMethods.ToHex(obj.Extension_AlarmDuration.ToString(), 2);//扩展报警时长
         var Host_Vibration = obj.Host_Vibration ? "4E" : "46";
         var Host_Beep = obj.Host_Buzzer ? "4E" : "46";
         //母机蜂鸣器
