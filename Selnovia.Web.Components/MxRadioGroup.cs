@@ -7,21 +7,21 @@ namespace Selnovia.Web.Components
 {
     public class MxRadioGroup<TValue, TItem, TItemValue> : BDomComponentBase
     {
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
             __builder.OpenComponent<MkRadioGroup<TValue>>(0);
-            __builder.AddComponentParameter(1, "OnChange", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<TValue>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<TValue>(this, RadioValueChanged)));
-            __builder.AddComponentParameter(2, "Row", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(Row));
-            __builder.AddComponentParameter(3, "Column", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(Column));
-            __builder.AddComponentParameter(8, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<TValue>(Value));
-            __builder.AddAttribute(4, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            __builder.AddComponentParameter(1, "OnChange", EventCallback.Factory.Create<TValue>(this, RadioValueChanged));
+            __builder.AddComponentParameter(2, "Row", Row);
+            __builder.AddComponentParameter(3, "Column", Column);
+            __builder.AddComponentParameter(8, "Value", Value);
+            __builder.AddAttribute(4, "ChildContent", (RenderFragment)((__builder2) =>
             {
                 foreach (var item in Items)
                 {
                     {
                         __builder2.OpenComponent<MxRadio< TItemValue>>(5);
-                        __builder2.AddComponentParameter(6, "Label", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.String>(GetText(item)));
-                        __builder2.AddComponentParameter(7, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<TItemValue>(GetValue(item)));
+                        __builder2.AddComponentParameter(6, "Label", GetText(item));
+                        __builder2.AddComponentParameter(7, "Value", GetValue(item));
                         __builder2.CloseComponent();
                     }
                 }

@@ -317,7 +317,7 @@ public class Mx_DForm<SelectedItem> : ComponentBase where SelectedItem : class
                     builder.CloseComponent();
                     break;
                 case CompEnum.MxSelect:
-                    var parameterkSelfys = new Dictionary<string, object>(5)
+                    var parameterSelect = new Dictionary<string, object>(5)
                 {
                     { nameof(Mx_Select_DF<SelectedItem,string, string>.Required),item.required},
                     { nameof(Mx_Select_DF<SelectedItem, string, string>.Label),item.title},
@@ -335,7 +335,7 @@ public class Mx_DForm<SelectedItem> : ComponentBase where SelectedItem : class
                     var uuid5 = item.uuid; // 局部变量，确保捕获当前item
                     builder.OpenComponent<Mx_DynamicComponent>(item.sequence);
                     builder.AddAttribute(1, nameof(Mx_DynamicComponent.Type), typeof(Mx_Select_DF<SelectedItem, string, string>));
-                    builder.AddAttribute(2, nameof(Mx_DynamicComponent.Parameters), parameterkSelfys);
+                    builder.AddAttribute(2, nameof(Mx_DynamicComponent.Parameters), parameterSelect);
                     builder.AddComponentReferenceCapture(3, c => FormItems[uuid5] = c as Mx_DynamicComponent);
                     builder.CloseComponent();
                     break;
