@@ -7,6 +7,7 @@ using BlazorComponent;
 using System;
 using System.Reflection;
 using System.Threading.Tasks;
+using ZenveRel.Model;
 using ZenveRel.Model.VM;
 using ZenveRel.Services;
 
@@ -121,9 +122,9 @@ namespace ZenveRel.Shared
         /// </summary>
         public void ShowAbout()
         {
-            if (!String.IsNullOrEmpty(""))
+            if (!String.IsNullOrEmpty(AppConst.ToolBar_AboutDlgStr))
             {
-                AboutStr = T("");
+                AboutStr = T(AppConst.ToolBar_AboutDlgStr);
             }
             dialog = true;
             StateHasChanged();

@@ -153,13 +153,13 @@ public class ConnectDevice : ProComponentBase
             rowBuilder.OpenComponent<PModal>(61);
             rowBuilder.AddComponentParameter(62, "Title", T("密码"));
             rowBuilder.AddComponentParameter(63, "Persistent", true);
-            rowBuilder.AddComponentParameter(64, "OnSave", EventCallback.Factory.Create<ModalActionEventArgs>(this, OnSave2));
+            rowBuilder.AddComponentParameter(64, "OnSave", EventCallback.Factory.Create<ModalActionEventArgs>(this, OnPasswordSave));
             rowBuilder.AddComponentParameter(65, "CancelText", T("Cancel"));
             rowBuilder.AddComponentParameter(66, "SaveText", T("OK"));
-            rowBuilder.AddComponentParameter(67, "OnCancel", EventCallback.Factory.Create<ModalActionEventArgs>(this, OnCancel2));
+            rowBuilder.AddComponentParameter(67, "OnCancel", EventCallback.Factory.Create<ModalActionEventArgs>(this, OnPasswordCancel));
             rowBuilder.AddComponentParameter(68, "MaxWidth", (StringNumber)400);
-            rowBuilder.AddComponentParameter(69, "Value", dialog2);
-            rowBuilder.AddComponentParameter(70, "ValueChanged", EventCallback.Factory.Create<bool>(this, (bool value) => dialog2 = value));
+            rowBuilder.AddComponentParameter(69, "Value", passwordDialog);
+            rowBuilder.AddComponentParameter(70, "ValueChanged", EventCallback.Factory.Create<bool>(this, (bool value) => passwordDialog = value));
             rowBuilder.AddAttribute(71, "ChildContent", (RenderFragment)(modalBuilder =>
             {
                 modalBuilder.OpenComponent<MxContainer>(72);
@@ -175,16 +175,16 @@ public class ConnectDevice : ProComponentBase
                         inputRowBuilder.AddAttribute(80, "ChildContent", (RenderFragment)(colBuilder =>
                         {
                             colBuilder.OpenComponent<MxInput<string>>(81);
-                            colBuilder.AddComponentParameter(82, "Type", show1 ? "text" : "password");
+                            colBuilder.AddComponentParameter(82, "Type", showPassword ? "text" : "password");
                             colBuilder.AddComponentParameter(83, "Label", T("密码"));
                             colBuilder.AddComponentParameter(84, "Rules", Rules);
                             colBuilder.AddComponentParameter(85, "Dense", true);
                             colBuilder.AddComponentParameter(86, "SingleLine", true);
                             colBuilder.AddComponentParameter(87, "Placeholder", T("请输入密码"));
                             colBuilder.AddComponentParameter(88, "FullWidth", true);
-                            colBuilder.AddComponentParameter(89, "OnEnter", EventCallback.Factory.Create(this, OnSave2));
-                            colBuilder.AddComponentParameter(90, "OnAppendClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => show1 = !show1));
-                            colBuilder.AddComponentParameter(91, "AppendIcon", show1 ? "iconfont mx-eye-fill" : "iconfont mx-eyeslash-fill");
+                            colBuilder.AddComponentParameter(89, "OnEnter", EventCallback.Factory.Create(this, OnPasswordSave));
+                            colBuilder.AddComponentParameter(90, "OnAppendClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => showPassword = !showPassword));
+                            colBuilder.AddComponentParameter(91, "AppendIcon", showPassword ? "iconfont mx-eye-fill" : "iconfont mx-eyeslash-fill");
                             colBuilder.AddComponentParameter(92, "Outlined", true);
                             colBuilder.AddComponentParameter(93, "Style", "max-width:300px;min-width:300px;");
                             colBuilder.AddComponentParameter(94, "Value", inputPwdstr);
@@ -228,7 +228,7 @@ public class ConnectDevice : ProComponentBase
     private string Spec { get; set; } = "TD186";
     public bool dialog { get; set; }
 
-    public bool dialog2 { get; set; }
+    public bool passwordDialog { get; set; }
 
     public string Com { get; set; }
 
@@ -236,7 +236,7 @@ public class ConnectDevice : ProComponentBase
     private IList<VMItem> comList = new List<VMItem>();
     private double Progress { get; set; }
 
-    private bool show1 { get; set; }
+    private bool showPassword { get; set; }
     public string inputPwdstr = string.Empty;
 
     private List<SpecModel> SpecList = new List<SpecModel>()
@@ -292,15 +292,12 @@ public class ConnectDevice : ProComponentBase
             }
             else
             {
-                string input = "";
-                string output = "1";
-                string key = "TD157";
-                PwdSer.Save(key, input, output);
+                PwdSer.Save("TD157", "", PasswordServices.FactoryPassword);
 
-                passwordStr = "1";
+                passwordStr = PasswordServices.FactoryPassword;
             }
 
-            dialog2 = true;
+            passwordDialog = true;
         }
         else if (Spec == "TD186")
         {
@@ -312,15 +309,12 @@ public class ConnectDevice : ProComponentBase
             }
             else
             {
-                string input = "";
-                string output = "1";
-                string key = "TD186";
-                PwdSer.Save(key, input, output);
+                PwdSer.Save("TD186", "", PasswordServices.FactoryPassword);
 
-                passwordStr = "1";
+                passwordStr = PasswordServices.FactoryPassword;
             }
 
-            dialog2 = true;
+            passwordDialog = true;
         }
         else if (Spec == "TD037")
         {
@@ -332,15 +326,12 @@ public class ConnectDevice : ProComponentBase
             }
             else
             {
-                string input = "";
-                string output = "1";
-                string key = "TD037";
-                PwdSer.Save(key, input, output);
+                PwdSer.Save("TD037", "", PasswordServices.FactoryPassword);
 
-                passwordStr = "1";
+                passwordStr = PasswordServices.FactoryPassword;
             }
 
-            dialog2 = true;
+            passwordDialog = true;
         }
         else
         {
@@ -351,11 +342,11 @@ public class ConnectDevice : ProComponentBase
     private ToolBar toolbar { get; set; }
 
 
-    async Task OnSave2()
+    async Task OnPasswordSave()
     {
         if (passwordStr.ToLower() == inputPwdstr.ToLower())
         {
-            dialog2 = false;
+            passwordDialog = false;
             await HandleOK();
             //检测是否已经连接了
             var connectStatus = await SessionStorageSer.GetItem<bool?>("IsConnected");
@@ -559,9 +550,9 @@ public class ConnectDevice : ProComponentBase
 
     private string passwordStr = "1";
 
-    private void OnCancel2()
+    private void OnPasswordCancel()
     {
-        dialog2 = false;
+        passwordDialog = false;
     }
 
     private async Task ShowConfirm()

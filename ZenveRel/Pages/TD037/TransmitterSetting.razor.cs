@@ -84,7 +84,7 @@ namespace ZenveRel.Pages.TD037
         IEnumerable<Func<string, StringBoolean>> Rules3 { get; set; }
         IEnumerable<Func<string, StringBoolean>> Rules4 { get; set; }
         #endregion
-        bool show1 { get; set; }
+        bool showPassword { get; set; }
 
         public DateOnly selectedDateTime { get; set; }
         public int selectedDateTime_h { get; set; }
@@ -148,15 +148,15 @@ namespace ZenveRel.Pages.TD037
                 AddCol(row, 1, 8, null, col =>
                 {
                     col.OpenComponent<MxInput<string>>(0);
-                    col.AddAttribute(1, "Type", show1 ? "text" : "password");
+                    col.AddAttribute(1, "Type", showPassword ? "text" : "password");
                     col.AddAttribute(2, "Label", this.T("密码"));
                     col.AddAttribute(3, "Rules", Rules4);
                     col.AddAttribute(4, "Dense", true);
                     col.AddAttribute(5, "SingleLine", true);
                     col.AddAttribute(6, "Placeholder", this.T("请输入密码"));
                     col.AddAttribute(7, "FullWidth", true);
-                    col.AddAttribute(8, "OnAppendClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => { show1 = !show1; }));
-                    col.AddAttribute(9, "AppendIcon", show1 ? "iconfont mx-eye-fill" : "iconfont mx-eyeslash-fill");
+                    col.AddAttribute(8, "OnAppendClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => { showPassword = !showPassword; }));
+                    col.AddAttribute(9, "AppendIcon", showPassword ? "iconfont mx-eye-fill" : "iconfont mx-eyeslash-fill");
                     col.AddAttribute(10, "Outlined", true);
                     col.AddAttribute(11, "Style", "max-width:300px;min-width:300px;");
                     col.AddAttribute(12, "Value", Model.passwordStr);
@@ -490,7 +490,7 @@ namespace ZenveRel.Pages.TD037
 
             var year = obj.SetDate.Year.ToString();
 
-            var mouth = obj.SetDate.Month.ToString();
+            var month = obj.SetDate.Month.ToString();
 
             var day = obj.SetDate.Day.ToString();
 
@@ -505,7 +505,7 @@ namespace ZenveRel.Pages.TD037
             var dataStr = $"{obj.KeyboardID.ToString().ToHex(4)}"
                 + $"{obj.Extension_Sound.ToString().ToHex(2)}"
                 + $"{year.Substring(year.Length - 2).ToHex(2)}"//后两位
-                + $"{mouth.ToString().ToHex(2)}"
+                + $"{month.ToString().ToHex(2)}"
                 + $"{day.ToHex(2)}"
                 + $"{week.ToString().ToHex(2)}"
                 + $"{hour.ToString().ToHex(2)}"
@@ -571,16 +571,16 @@ namespace ZenveRel.Pages.TD037
                     var result = TransmitterSetSer.OnSave(Model);
                     if (result)
                     {
-                        await Selnovia.Blazor.PopupServiceExtensions.EnqueueSnackbarAsync(this.PopupService, this.T("恢复出厂设置成功"), AlertTypes.Info);
+                        await this.PopupService.EnqueueSnackbarAsync(this.T("恢复出厂设置成功"), AlertTypes.Info);
                     }
                     else
                     {
-                        await Selnovia.Blazor.PopupServiceExtensions.EnqueueSnackbarAsync(this.PopupService, this.T("恢复出厂设置失败"), AlertTypes.Warning);
+                        await this.PopupService.EnqueueSnackbarAsync(this.T("恢复出厂设置失败"), AlertTypes.Warning);
                     }
                 }
                 catch (Exception e)
                 {
-                    await Selnovia.Blazor.PopupServiceExtensions.EnqueueSnackbarAsync(this.PopupService, this.T("恢复出厂设置失败"), AlertTypes.Warning);
+                    await this.PopupService.EnqueueSnackbarAsync(this.T("恢复出厂设置失败"), AlertTypes.Warning);
                 }
                 await InvokeAsync(StateHasChanged);
             }

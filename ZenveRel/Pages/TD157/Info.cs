@@ -140,7 +140,7 @@ namespace ZenveRel.Pages.TD157
         void BuildInfoRow(RenderTreeBuilder builder, int sequence, string label, string value)
         {
             builder.OpenComponent<MxRow>(sequence);
-            builder.AddAttribute(sequence + 1, "Align", (StringEnum<AlignTypes>)(AlignTypes)3);
+            builder.AddAttribute(sequence + 1, "Align", (StringEnum<AlignTypes>)AlignTypes.Baseline);
             builder.AddAttribute(sequence + 2, "ChildContent", (RenderFragment)(row =>
             {
                 row.OpenComponent<MxCol>(sequence + 3);

@@ -96,7 +96,7 @@ namespace ZenveRel.Pages.TD157
                 {
                     //密码输入行
                     text.OpenComponent<MxRow>(7);
-                    text.AddAttribute(8, "Align", (StringEnum<AlignTypes>)(AlignTypes)3);
+                    text.AddAttribute(8, "Align", (StringEnum<AlignTypes>)AlignTypes.Baseline);
                     text.AddAttribute(9, "ChildContent", (RenderFragment)(row =>
                     {
                         row.OpenComponent<MxCol>(10);
@@ -136,7 +136,7 @@ namespace ZenveRel.Pages.TD157
 
                     //按钮行
                     text.OpenComponent<MxRow>(31);
-                    text.AddAttribute(32, "Align", (StringEnum<AlignTypes>)(AlignTypes)3);
+                    text.AddAttribute(32, "Align", (StringEnum<AlignTypes>)AlignTypes.Baseline);
                     text.AddAttribute(33, "ChildContent", (RenderFragment)(row =>
                     {
                         row.OpenComponent<MxCol>(34);

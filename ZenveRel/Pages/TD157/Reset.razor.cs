@@ -99,24 +99,23 @@ public class Reset : ProComponentBase
         string S = "09";
         var temp_SystemID = ConvertMethods.ToHex(obj.KeyboardID.ToString(), 4);
         var temp_ExtensionVolume = ConvertMethods.ToHex(obj.Extension_Buzzer.ToString(), 2);//扩展音量
-        var temp_SingleOff = ConvertMethods.ToHex(obj.Extension_ResponseTime.ToString(), 2);//扩展响应时间
+        var temp_ResponseTime = ConvertMethods.ToHex(obj.Extension_ResponseTime.ToString(), 2);//扩展响应时间
         var Extension_Vibration = obj.Extension_Vibration ? "4E" : "46";
         var temp_Extension_Lighting = ConvertMethods.ToHex(obj.Extension_Lighting.ToString(), 2);//扩展灯光
 
-        var temp_Extension_AlarmStatus = ConvertMethods.ToHex(obj.Extension_AlarmDuration.ToString(), 2);//扩展报警时长
+        var temp_Extension_AlarmDuration = ConvertMethods.ToHex(obj.Extension_AlarmDuration.ToString(), 2);//扩展报警时长
         var Host_Vibration = obj.Host_Vibration ? "4E" : "46";
         var Host_Beep = obj.Host_Buzzer ? "4E" : "46";
         //母机蜂鸣器
         S +=
                 temp_SystemID +
                 temp_ExtensionVolume +
-                temp_SingleOff +
+                temp_ResponseTime +
                 Extension_Vibration +
                 temp_Extension_Lighting +
-                temp_Extension_AlarmStatus +
+                temp_Extension_AlarmDuration +
                 Host_Vibration +
                 Host_Beep;
-        var Code = "FE9A" + S + ConvertMethods.StrToHEX(ConvertMethods.CheckDigit(S.ToUpper())) + "69";
         CpsService.SendData("FE9A" + S + ConvertMethods.StrToHEX(ConvertMethods.CheckDigit(S.ToUpper())) + "69", Spec);
     }
 }
