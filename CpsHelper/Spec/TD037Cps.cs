@@ -15,9 +15,9 @@ namespace CpsHelper.Spec
         public string orderTitle = "RDTP";
 
         //连接心跳
-        public int num=0;
+        public int missedHeartbeats=0;
         public int HeartbeatBagNum=0;
-        private int tempNum=0;
+        private int lastHeartbeatBagNum=0;
         public static string TD037_sysyemId { get; set; } = string.Empty;
 
         public byte YmodemSTX { get; set; } = 0x02;
@@ -492,7 +492,7 @@ namespace CpsHelper.Spec
             try
             {
                 byte[] feedbackBag = e.ToArray();
-                if (PageDataCrc16Ver(feedbackBag))
+                if (PageDataCheckDigitVer(feedbackBag))
                 {
                     if (feedbackBag[0] == 0xFE && feedbackBag[1] == 0x9A && feedbackBag[2] == 0xCB && (feedbackBag[4] == 0x32 && feedbackBag[207] == 0x69))
                     {
@@ -652,18 +652,18 @@ namespace CpsHelper.Spec
             }
         }
         public (bool, string) HeartbeatBag() {
-            if (tempNum != HeartbeatBagNum)
+            if (lastHeartbeatBagNum != HeartbeatBagNum)
             {
-                tempNum = HeartbeatBagNum;
-                num = 0;
+                lastHeartbeatBagNum = HeartbeatBagNum;
+                missedHeartbeats = 0;
             }
             else
-                num++;
+                missedHeartbeats++;
             var count = 5;
-            if (num > count)
+            if (missedHeartbeats > count)
             {
                 isConnect = false;
-                num = 0;
+                missedHeartbeats = 0;
             }
             LogsUtil.Info($"心跳包{DateTime.Now}：{isConnect}/{TD037_sysyemId}");
             return (isConnect, TD037_sysyemId);
@@ -678,15 +678,15 @@ namespace CpsHelper.Spec
             return CallResult;
         }
 
-        public static bool PageDataCrc16Ver(byte[] currentPageByte)
+        public static bool PageDataCheckDigitVer(byte[] currentPageByte)
         {
 
             string strBCC;
 
             if (currentPageByte.Length > 6)
             {
-                int Crc16Count = currentPageByte[2] > 6 ? currentPageByte[2] - 6 : 0;
-                if ((currentPageByte.Length - 6) >= Crc16Count)
+                int minDataLength = currentPageByte[2] > 6 ? currentPageByte[2] - 6 : 0;
+                if ((currentPageByte.Length - 6) >= minDataLength)
                 {
                     byte[] checksumByte = (currentPageByte.Skip(currentPageByte.Length - 2).Take(1).ToArray());
                     strBCC = ConvertMethods.StrToHEX(ConvertMethods.CheckDigit2((currentPageByte.Skip(3).Take(currentPageByte.Length - 5).ToArray())));                    

@@ -33,11 +33,11 @@ public class TD157Cps : ICps
     //心跳包观察值
     public bool isConnect { get; set; } = true;
     //次数观察值
-    public int num;
+    public int missedHeartbeats;
     //全局记录心跳包的个数
     public int HeartbeatBagNum;
     //临时记录心跳包的个数
-    private int tempNum;
+    private int lastHeartbeatBagNum;
     //起始字符
     public string orderTitle = "RDTP";
     //传入Ymodem协议起始数据域的标识
@@ -609,20 +609,20 @@ public class TD157Cps : ICps
     //心跳包判断功能
     public (bool, string) HeartbeatBag()
     {
-        if(tempNum!=HeartbeatBagNum)
+        if(lastHeartbeatBagNum!=HeartbeatBagNum)
         {
-            tempNum = HeartbeatBagNum;
-            num = 0;
+            lastHeartbeatBagNum = HeartbeatBagNum;
+            missedHeartbeats = 0;
         }
         else
         {
-            num++;
+            missedHeartbeats++;
         }
-        var b = 5;
-        if(num>b)
+        var count = 5;
+        if(missedHeartbeats>count)
         {
             isConnect = false;
-            num = 0;
+            missedHeartbeats = 0;
         }
         LogsUtil.Info($"心跳包{DateTime.Now}：{isConnect}/{TD157_sysyemId}");
         return (isConnect, TD157_sysyemId);

@@ -59,11 +59,11 @@ namespace CpsHelper.Spec
         /// </summary>
         public static byte[] Allbytes = new byte[65466];
 
-        public int num = 0;
+        public int missedHeartbeats = 0;
 
         public int HeartbeatBagNum = 0;
 
-        private int tempNum;
+        private int lastHeartbeatBagNum;
 
         public void InitSerialOperationStream()
         {
@@ -630,21 +630,21 @@ namespace CpsHelper.Spec
         public (bool, string) HeartbeatBag()
         {
             //先判断心跳包是否已经更新
-            if (tempNum != HeartbeatBagNum)
+            if (lastHeartbeatBagNum != HeartbeatBagNum)
             {
-                tempNum = HeartbeatBagNum;
-                num = 0;
+                lastHeartbeatBagNum = HeartbeatBagNum;
+                missedHeartbeats = 0;
             }
             else
             {
-                num++;
+                missedHeartbeats++;
             }
 
             int count = 5;
-            if (num > count)
+            if (missedHeartbeats > count)
             {
                 isConnect = false;
-                num = 0;
+                missedHeartbeats = 0;
             }
 
             LogsUtil.Info($"心跳包{DateTime.Now}：{isConnect}/{TD186_sysyemId}");

@@ -38,9 +38,9 @@ public class FrameHelperTests
     public void Td037_frame_check_takes_the_sum_after_the_command_byte()
     {
         var heartbeat = DataConvertUtil.HexStrTobyte("FE9A07060105555555556069");
-        Assert.True(TD037Cps.PageDataCrc16Ver(heartbeat));
+        Assert.True(TD037Cps.PageDataCheckDigitVer(heartbeat));
         heartbeat[10] = 0x61;
-        Assert.False(TD037Cps.PageDataCrc16Ver(heartbeat));
+        Assert.False(TD037Cps.PageDataCheckDigitVer(heartbeat));
     }
 
     /// <summary>
