@@ -15,7 +15,7 @@ public class FrameHelperTests
     }
 
     [Fact]
-    public void R_writes_a_decimal_text_as_hex_of_the_given_width()
+    public void ToHex_writes_a_decimal_text_as_hex_of_the_given_width()
     {
         Assert.Equal("0105", "261".ToHex(4));
         Assert.Equal("3C", "60".ToHex(2));

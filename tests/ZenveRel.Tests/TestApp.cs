@@ -93,6 +93,8 @@ public sealed class Device : IDisposable
 
     public void Dispose()
     {
+        // the program's shared port is closed before its pseudo-terminal goes: a later write to it would never return
+        new ZenveRel.Utils.SerialOperationStreamUtil().SerialClose();
         if (!device.HasExited) Stop();
         socat.Kill();
         socat.WaitForExit();
